@@ -1,0 +1,43 @@
+using Newtonsoft.Json;
+using DorvoTor.Geometry.Primitives;
+
+namespace DorvoTor.Geometry.Converters.JsonNewtonsoft
+{
+    public class Point2DJsonConverter : JsonConverter<Point2D>
+    {
+        public override void WriteJson(JsonWriter writer, Point2D value, JsonSerializer serializer)
+        {
+            writer.WriteStartArray();
+            writer.WriteValue(value.X);
+            writer.WriteValue(value.Y);
+            writer.WriteEndArray();
+        }
+
+        public override Point2D ReadJson(JsonReader reader, Type objectType, Point2D existingValue, bool hasExistingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return Point2D.Invalid;
+            }
+
+            if (reader.TokenType != JsonToken.StartArray)
+                throw new JsonSerializationException("Expected StartArray token");
+
+            reader.Read();
+            // Read x directly as double
+            double x = Convert.ToDouble(reader.Value);
+            reader.Read();
+            // Read y directly as double
+            double y = Convert.ToDouble(reader.Value);
+            reader.Read(); // End of array
+            if (reader.TokenType != JsonToken.EndArray)
+                throw new JsonSerializationException("Expected EndArray token");
+
+            return new Point2D(x, y);
+        }
+
+        public override bool CanRead => true;
+
+        public override bool CanWrite => true;
+    }
+}

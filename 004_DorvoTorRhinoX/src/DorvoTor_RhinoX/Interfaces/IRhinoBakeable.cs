@@ -1,0 +1,7 @@
+namespace DorvoTor.RhinoX.Preview.Interfaces
+{
+  public interface IRhinoBakeable
+  {
+    void PutToRhino(string layerName);
+  }
+}

@@ -1,0 +1,23 @@
+using DorvoTor.RhinoX.Extensions;
+using Rhino.FileIO;
+using Rhino.Geometry;
+
+namespace DorvoTor.RhinoX.Preview.Compressors;
+
+public static class Compressors {
+    public static string CompressToDraco(this Mesh mesh) {
+        var dracoOptions = new DracoCompressionOptions {
+            CompressionLevel = 10,
+            IncludeVertexColors = true,
+            VertexColorFormat = DracoColorFormat.RGBA_FLOAT,
+            IncludeNormals = true
+        };
+
+        return DracoCompression.Compress(mesh, dracoOptions).ToBase64String();
+    }
+
+    public static string CompressToDraco(this Mesh mesh, bool mapZtoY) {
+        var transformedMesh = mapZtoY ? mesh.MapYtoZ() : mesh;
+        return transformedMesh?.CompressToDraco() ?? "";
+    }
+}
