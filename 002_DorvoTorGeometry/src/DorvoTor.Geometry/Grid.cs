@@ -104,11 +104,11 @@ namespace DorvoTor.Geometry.Primitives
 
         private void SetDimensionsAndPlane()
         {
-            var coords = CellsMap.Iterate().FirstOrDefault(o => o.val);
-            var cell = new Cell(this, coords.i, coords.j);
+            var coords = CellsMap.Iterate().FirstOrDefault(o => o.value);
+            var cell = new Cell(this, coords.row, coords.column);
             CellHeight = cell.GetHeight();
             CellWidth = cell.GetWidth();
-            var origin = cell.Points[0, 0] - cell.Plane.XAxis * coords.i * CellWidth - cell.Plane.YAxis * coords.j * CellHeight;
+            var origin = cell.Points[0, 0] - cell.Plane.XAxis * coords.row * CellWidth - cell.Plane.YAxis * coords.column * CellHeight;
             Plane = new Plane3D(origin, cell.Points[1, 0] - cell.Points[0, 0], cell.Points[0, 1] - cell.Points[0, 0]);
         }
 

@@ -25,6 +25,6 @@ public static class PathDExtensions
 
     public static bool IsDuplicate(this PointD pt1, PointD pt2, double tolerance)
     {
-        return pt1.x.IsApproxEqual(pt2.x, tolerance) && pt1.y.IsApproxEqual(pt2.y, tolerance);
+        return Maths.IsApproxEqual(pt1.x, pt2.x, tolerance) && Maths.IsApproxEqual(pt1.y, pt2.y, tolerance);
     }
 }

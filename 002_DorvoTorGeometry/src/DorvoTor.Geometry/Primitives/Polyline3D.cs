@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using DorvoTor.Common.Interfaces;
 using DorvoTor.Geometry.Converters;
 using DorvoTor.Geometry.Converters.JsonNewtonsoft;
-using DorvoTor.Geometry.Global;
 using DorvoTor.Geometry.Interfaces;
 using DorvoTor.Geometry.Mathematics;
 using System;

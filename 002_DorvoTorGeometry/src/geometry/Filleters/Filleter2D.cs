@@ -1,9 +1,6 @@
-using DorvoTor.Geometry.Collections;
 using DorvoTor.Geometry.Intersect;
 using DorvoTor.Geometry.Mathematics;
-using DorvoTor.Geometry.Mergers;
 using DorvoTor.Geometry.Primitives;
-using DorvoTor.Geometry.Spatial;
 
 namespace DorvoTor.Geometry.Filleters;
 

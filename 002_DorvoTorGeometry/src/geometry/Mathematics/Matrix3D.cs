@@ -503,7 +503,7 @@ public struct Matrix3D
         var translatedToTruePosition = location.Transform(transforms.Item1);
         var reprojected = reprojectionMethod.Invoke(translatedToTruePosition.X,
             translatedToTruePosition.Y);
-        var translatedToReprojectionPosition = new Point3D(reprojected.X, reprojected.Y, translatedToTruePosition.Z);
+        var translatedToReprojectionPosition = new Point3D(reprojected.x, reprojected.y, translatedToTruePosition.Z);
         var backToLocation = translatedToReprojectionPosition.Transform(transforms.Item2);
 
         var newMatrix = new Matrix3D((double[,])M.Clone());

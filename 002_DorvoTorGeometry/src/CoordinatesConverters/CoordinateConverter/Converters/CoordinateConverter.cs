@@ -100,7 +100,7 @@ public static class CoordinatesConverter
     /// Without this, the base location may be shifted by few meters from the true center of new coordinate system.
     /// </summary>
     /// <returns>tuple where item1 is inital translation (currentOrigin to trueOrigin) and item2 transform to new coordinate system</returns>
-    public static (Matrix3D coordinateShift, Matrix3D newCoordinateSystemTrueCenterCorrection)
+    public static (Matrix3D To, Matrix3D Back)
         GetTransformsToTrueCenterAndBack(
         Point3D currentCenter,
         Point3D trueCenter,
@@ -109,7 +109,7 @@ public static class CoordinatesConverter
         Matrix3D initialTransform = Matrix3D.CreateTranslation(trueCenter - currentCenter);
 
         var center = reprojectionDelegate(trueCenter.X, trueCenter.Y);
-        Matrix3D transform = Matrix3D.CreateTranslation(-new Vector2D(center.Easting, center.Northing));
+        Matrix3D transform = Matrix3D.CreateTranslation(-new Vector2D(center.x, center.y));
 
         return (initialTransform, transform);
     }

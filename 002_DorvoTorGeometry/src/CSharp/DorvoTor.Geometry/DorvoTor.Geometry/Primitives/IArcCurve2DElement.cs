@@ -1,0 +1,6 @@
+namespace DorvoTor.Geometry.Primitives
+{
+    public interface IArcCurve2DElement
+    {
+    }
+}

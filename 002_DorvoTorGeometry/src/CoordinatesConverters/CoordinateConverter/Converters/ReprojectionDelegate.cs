@@ -1,0 +1,3 @@
+namespace DorvoTor.Geometry.Converters;
+
+public delegate (double x, double y) ReprojectionDelegate(double x, double y);

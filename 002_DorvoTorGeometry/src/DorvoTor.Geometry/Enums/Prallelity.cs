@@ -1,0 +1,8 @@
+namespace DorvoTor.Geometry.Enums;
+
+public enum Prallelity
+{
+    Parallel,
+    AntiParallel,
+    NotParallel
+}

@@ -1,0 +1,6 @@
+namespace DorvoTor.Geometry.Interfaces;
+
+public interface ILayerIndex
+{
+    int LayerIndex { get; }
+}

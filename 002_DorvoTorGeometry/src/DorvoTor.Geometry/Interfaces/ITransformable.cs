@@ -1,0 +1,8 @@
+using DorvoTor.Geometry.Mathematics;
+
+namespace DorvoTor.Geometry.Interfaces;
+
+public interface ITransformable<T>
+{
+    T Transform(Matrix3D matrix);
+}

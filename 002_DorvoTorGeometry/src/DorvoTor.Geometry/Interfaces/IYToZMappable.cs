@@ -1,0 +1,8 @@
+namespace DorvoTor.Geometry.Interfaces;
+
+public interface IYToZMappable<T>
+{
+    T MapYToZ();
+
+    T MapBackYToZ();
+}

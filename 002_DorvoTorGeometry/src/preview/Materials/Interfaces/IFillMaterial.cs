@@ -1,0 +1,7 @@
+namespace DorvoTor.Geometry.Preview.Materials.Interfaces
+{
+    public interface IFillMaterial
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DorvoTor.Common.Interfaces;
+
+public interface IObjectName
+{
+    string Name { get; }
+}
