@@ -261,7 +261,7 @@ namespace DorvoTor.Geometry.Primitives
 
         public Grid DeepCopy()
         {
-            return new Grid(0, 0)
+            return new Grid(1, 1)
             {
                 Plane = Plane,
                 CellHeight = CellHeight,

@@ -44,7 +44,7 @@ namespace DorvoTor.Geometry.Primitives
         public Hatch2D Transform(Matrix3D matrix)
         {
             Outer = Outer.Transform(matrix);
-            Inner = Inner.Select(inn => inn.Transform(matrix));
+            Inner = Inner.Select(inn => inn.Transform(matrix)).ToList();
             return this;
         }
 

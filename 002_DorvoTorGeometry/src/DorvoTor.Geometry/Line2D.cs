@@ -78,7 +78,7 @@ namespace DorvoTor.Geometry.Primitives
             dir.Normalize();
             var p = ClosestParamHelper(point, dir);
             var closest = Start + dir * p;
-            return (p, closest);
+            return (p / GetLength(), closest);
         }
         public readonly double ClosestParameter(Point2D point)
         {

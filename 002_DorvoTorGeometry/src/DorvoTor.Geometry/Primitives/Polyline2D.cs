@@ -418,7 +418,7 @@ namespace DorvoTor.Geometry.Primitives
                 }
             }
 
-            List<double> sortedParams = parameters.OrderBy(o => o).ToList();
+            List<double> sortedParams = parameters.OrderBy(o => o).Distinct().ToList();
 
             if (sortedParams[0] != 0)
             {
@@ -650,11 +650,11 @@ namespace DorvoTor.Geometry.Primitives
                 Point2D point2 = Points[(i + 1) % Points.Count];
 
                 // Shoelace formula: 1/2 * [(x2 - x1) * (y2 + y1)]
-                // positive = CCW, negative = CW
+                // positive = CW, negative = CCW
                 sum += (point2.X - point1.X) * (point2.Y + point1.Y);
             }
 
-            return sum > 0 ? PolylineOrientation.CounterClockwise : PolylineOrientation.Clockwise;
+            return sum > 0 ? PolylineOrientation.Clockwise : PolylineOrientation.CounterClockwise;
         }
 
         /// <summary>

@@ -155,8 +155,8 @@ public struct Matrix3D
         result[1, 2] = -sinR;
         result[2, 1] = sinR;
         result[2, 2] = cosR;
-        result[3, 1] = ax;
-        result[3, 2] = ay;
+        result[1, 3] = ax;
+        result[2, 3] = ay;
         return result;
     }
 
@@ -196,8 +196,8 @@ public struct Matrix3D
         result[0, 2] = sinR;
         result[2, 0] = -sinR;
         result[2, 2] = cosR;
-        result[3, 0] = ax;
-        result[3, 2] = ay;
+        result[0, 3] = ax;
+        result[2, 3] = ay;
         return result;
     }
 
@@ -238,8 +238,8 @@ public struct Matrix3D
         result[0, 1] = -sinR;
         result[1, 0] = sinR;
         result[1, 1] = cosR;
-        result[3, 0] = ax;
-        result[3, 1] = ay;
+        result[0, 3] = ax;
+        result[1, 3] = ay;
 
         return result;
     }
@@ -318,10 +318,10 @@ public struct Matrix3D
         // Create the matrix
         return new Matrix3D(new double[4, 4]
             {
-                        { mXX, mXY, mXZ, 0 },
-                        { mYX, mYY, mYZ, 0 },
-                        { mZX, mZY, mZZ, 0 },
-                        { mX, mY, mZ, 1 }
+                        { mXX, mXY, mXZ, mX },
+                        { mYX, mYY, mYZ, mY },
+                        { mZX, mZY, mZZ, mZ },
+                        { 0, 0, 0, 1 }
             });
     }
 
@@ -525,7 +525,7 @@ public struct Matrix3D
         double x = axis.X;
         double y = axis.Y;
         double z = axis.Z;
-        double s = Math.Sin(angle);
+        double s = -Math.Sin(angle);
         double c = Math.Cos(angle);
 
         double xx = x * x;

@@ -47,7 +47,7 @@ public static class CoordinatesConverter
 
     private static (double Easting, double Northing) FromEPSG4326ToGivenCoordinateSystem(double longitude, double latitude, ICoordinateTransformation transformation)
     {
-        double[] epsg4326 = [latitude, longitude];
+        double[] epsg4326 = [longitude, latitude];
 
         var epsg2180 = transformation.MathTransform.Transform(epsg4326);
 
@@ -70,7 +70,7 @@ public static class CoordinatesConverter
 
         var epsg4326 = _transformationEPSG2180toEPSG4326.MathTransform.Transform(epsg2180);
 
-        return (epsg4326[0], epsg4326[1]);
+        return (epsg4326[1], epsg4326[0]);
     }
 
     public static (double Latitude, double Longitude) EmptyConverterLocalTo4326(double easting, double northing)
@@ -86,7 +86,7 @@ public static class CoordinatesConverter
 
         for (int j = 0; j < pointsAsText.Length; j++)
         {
-            string[] point = pointsAsText[j].Split(" ");
+            string[] point = pointsAsText[j].Split(" ", StringSplitOptions.RemoveEmptyEntries);
             var coordinates = new double[] { double.Parse(point[0], CultureInfo.InvariantCulture),
                 double.Parse(point[1], CultureInfo.InvariantCulture) };
             doubles.Add(coordinates);

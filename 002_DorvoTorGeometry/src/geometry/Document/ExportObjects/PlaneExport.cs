@@ -14,7 +14,7 @@ public class PlaneExport : ExportAttributesHandler,
                        IObjectAttributes attributes)
         : base(attributes)
     {
-        Atts.Add("Name", name);
+        Atts = new(Atts) { { "Name", name } };
         Plane = point3DPreview;
     }
 

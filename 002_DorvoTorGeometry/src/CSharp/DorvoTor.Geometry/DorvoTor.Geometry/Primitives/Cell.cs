@@ -19,8 +19,8 @@ namespace DorvoTor.Geometry.Primitives
         /// <param name="y">Cell row index. Must be lesser than grid.CountY - 1</param>
         public Cell(Grid grid, int x, int y)
         {
-            X = 0;
-            Y = 0;
+            X = x;
+            Y = y;
             IsValid = false;
             int gridRowsCount = grid.Points.GetRowsCount();
             int gridColumnsCount = grid.Points.GetColumnsCount();

@@ -21,7 +21,7 @@ public abstract class ExportAttributesHandler : IObjectAttributes
     /// <param name="pointMaterial">Material setter for point</param>
     protected ExportAttributesHandler(IObjectAttributes attributes, IPointMaterial pointMaterial)
     {
-        Atts = attributes.Atts;
+        Atts = new(attributes.Atts);
        
         AddMaterial(pointMaterial);
     }
@@ -34,7 +34,7 @@ public abstract class ExportAttributesHandler : IObjectAttributes
     /// <param name="lineMaterial">Material setter for line</param>
     protected ExportAttributesHandler(IObjectAttributes attributes, IPointMaterial pointMaterial, ILineMaterial lineMaterial )
     {
-        Atts = attributes.Atts;
+        Atts = new(attributes.Atts);
        
         AddMaterial(pointMaterial);
         AddMaterial(lineMaterial);
@@ -49,7 +49,7 @@ public abstract class ExportAttributesHandler : IObjectAttributes
     /// <param name="fillMaterial">Material setter for fill</param>
     protected ExportAttributesHandler(IObjectAttributes attributes, IPointMaterial pointMaterial, ILineMaterial lineMaterial, IFillMaterial fillMaterial)
     {
-        Atts = attributes.Atts;
+        Atts = new(attributes.Atts);
       
         AddMaterial(pointMaterial);
         AddMaterial(lineMaterial);
@@ -63,7 +63,7 @@ public abstract class ExportAttributesHandler : IObjectAttributes
     /// <param name="lineMaterial">Material setter for line</param>
     protected ExportAttributesHandler(IObjectAttributes attributes, ILineMaterial lineMaterial)
     {
-        Atts = attributes.Atts;
+        Atts = new(attributes.Atts);
         AddMaterial(lineMaterial);
     }
     
@@ -74,7 +74,7 @@ public abstract class ExportAttributesHandler : IObjectAttributes
     /// <param name="fillMaterial">Material setter for Fill</param>
     protected ExportAttributesHandler(IObjectAttributes attributes, IFillMaterial fillMaterial)
     {
-        Atts = attributes.Atts;
+        Atts = new(attributes.Atts);
         AddMaterial(fillMaterial);
     }
     
@@ -85,7 +85,7 @@ public abstract class ExportAttributesHandler : IObjectAttributes
     /// <param name="textMaterial">Material setter for text</param>
     protected ExportAttributesHandler(IObjectAttributes attributes, ITextMaterial textMaterial)
     {
-        Atts = attributes.Atts;
+        Atts = new(attributes.Atts);
         AddMaterial(textMaterial);
     }
     

@@ -22,6 +22,6 @@ public class Hatch2DExport : ExportAttributesHandler, IDeepCopyable<Hatch2DExpor
 
     public Hatch2DExport DeepCopy()
     {
-        return new Hatch2DExport(this.H2, this);
+        return new Hatch2DExport(this.H2.DeepCopy(), this);
     }
 }

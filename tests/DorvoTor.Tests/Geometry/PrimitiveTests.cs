@@ -1,0 +1,106 @@
+using DorvoTor.Geometry.Mathematics;
+using DorvoTor.Geometry.Primitives;
+using Xunit;
+
+namespace DorvoTor.Tests.Geometry;
+
+public class ExtrusionAndMeshTests
+{
+    private static Extrusion Block(bool capped) =>
+        new(new Polyline2D([new Point2D(0, 0), new Point2D(2, 0), new Point2D(2, 1), new Point2D(0, 1)]), 3, capped,
+            Matrix3D.CreateTranslation(new Vector3D(10, 0, 0)));
+
+    [Fact]
+    public void ExtrusionBecomesAMeshInItsPlace()
+    {
+        var mesh = Block(true).ToMesh();
+        Assert.Equal(8, mesh.Vertices.Count);
+        Assert.Equal(4 * 6 + 2 * 6, mesh.Indices.Count);
+        Assert.True(Mesh.ValidateIndices(mesh.Indices));
+        var box = mesh.GetBoundingBox();
+        Assert.Equal((10, 0, 0), Rounded.Of(box.Min));
+        Assert.Equal((12, 1, 3), Rounded.Of(box.Max));
+
+        Assert.Equal(4 * 6, Block(false).ToMesh().Indices.Count);
+    }
+
+    [Fact]
+    public void ExtrusionTransformsComposeAndBoundTheBlock()
+    {
+        var ext = Block(true);
+        var box = ext.GetBoundingBox();
+        Assert.Equal((10, 0, 0), Rounded.Of(box.Min));
+        Assert.Equal((12, 1, 3), Rounded.Of(box.Max));
+
+        var copy = ext.DeepCopy();
+        copy.Transform(Matrix3D.CreateTranslation(new Vector3D(0, 0, 5)));
+        Assert.Equal((10, 0, 5), Rounded.Of(copy.GetPolyline3D().Points[0]));
+        Assert.Equal((12, 1, 8), Rounded.Of(copy.ToMesh().GetBoundingBox().Max));
+        Assert.Equal((10, 0, 0), Rounded.Of(ext.GetPolyline3D().Points[0]));
+        Assert.Equal((0, 0), Rounded.Of(ext.Polyline.Points[0]));
+    }
+
+    [Fact]
+    public void MeshMovesItsVerticesAndCopiesApart()
+    {
+        var cube = Mesh.CreateCube(2);
+        Assert.Equal(36, cube.Indices.Count);
+        Assert.Equal((-1, -1, -1), Rounded.Of(cube.GetBoundingBox().Min));
+
+        var moved = cube.DeepCopy().Transform(Matrix3D.CreateTranslation(new Vector3D(1, 0, 0)));
+        Assert.Equal((2, 1, 1), Rounded.Of(moved.GetBoundingBox().Max));
+        Assert.Equal((1, 1, 1), Rounded.Of(cube.GetBoundingBox().Max));
+
+        Assert.False(Mesh.ValidateIndices([0, 1]));
+        Assert.Throws<ArgumentException>(() => new Mesh([], []).GetBoundingBox());
+    }
+}
+
+public class Hatch2DTests
+{
+    private static Polyline2D Outer() => new Rectangle2D(0, 0, 10, 10).ToPolyline2D();
+    private static Polyline2D Hole() => new Rectangle2D(2, 2, 4, 4).ToPolyline2D();
+    private static Polyline2D Open() => new([new Point2D(0, 0), new Point2D(1, 0), new Point2D(1, 1)]);
+
+    [Fact]
+    public void HatchNeedsClosedLoops()
+    {
+        Assert.True(new Hatch2D(Outer(), Hole()).IsValid());
+        Assert.True(new Hatch2D(Outer(), Hole()).IsHollow());
+        Assert.False(new Hatch2D(Outer()).IsHollow());
+        Assert.False(new Hatch2D(Open()).IsValid());
+        Assert.False(new Hatch2D(Outer(), Open()).IsValid());
+        var box = new Hatch2D(Outer(), Hole()).GetBoundingBox();
+        Assert.Equal((0, 0, 0), Rounded.Of(box.Min));
+        Assert.Equal((10, 10, 0), Rounded.Of(box.Max));
+    }
+
+    [Fact]
+    public void TransformMovesOuterAndHolesOnce()
+    {
+        var hatch = new Hatch2D(Outer(), Hole());
+        Assert.Equal((-5, 2), Rounded.Of(hatch.DeepCopy().Transform(Matrix3D.CreateTranslation(new Vector2D(-7, 0))).Inner.First().Start));
+        Assert.Equal((0, 0), Rounded.Of(hatch.Outer.Start));
+        Assert.Equal((2, 2), Rounded.Of(hatch.Inner.First().Start));
+
+        hatch.Transform(Matrix3D.CreateTranslation(new Vector2D(10, 0)));
+        Assert.Equal((10, 0), Rounded.Of(hatch.Outer.Start));
+        Assert.Equal((12, 2), Rounded.Of(hatch.Inner.First().Start));
+        Assert.Equal((12, 2), Rounded.Of(hatch.Inner.First().Start));
+    }
+}
+
+public class Text3DTests
+{
+    [Fact]
+    public void TextMovesWithItsPlane()
+    {
+        var text = new Text3D("A", Plane3D.GetXYFrom(new Point3D(1, 1, 0)), 2.5f);
+        Assert.Equal(TextJustification.Center, text.TextJustification);
+
+        var turned = text.DeepCopy().Transform(Matrix3D.CreateRotationZ(Math.PI / 2));
+        Assert.Equal((-1, 1, 0), Rounded.Of(turned.Plane.Origin));
+        Assert.Equal((0, 1, 0), Rounded.Of(turned.Plane.XAxis));
+        Assert.Equal((1, 1, 0), Rounded.Of(text.Plane.Origin));
+    }
+}
