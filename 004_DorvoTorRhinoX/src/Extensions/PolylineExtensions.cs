@@ -495,7 +495,7 @@ namespace DorvoTor.RhinoX.Extensions
             return points;
         }
         
-        public static string ConvertPolylineToString(Polyline polyline)
+        public static string ConvertPolylineToString(this Polyline polyline)
         {
             var polylineString = string.Empty;
             polylineString += "[";

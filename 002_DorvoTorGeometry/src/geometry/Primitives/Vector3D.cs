@@ -81,6 +81,11 @@ namespace DorvoTor.Geometry.Primitives
             return Dot(this, other);
         }
 
+        public readonly double AngleTo(Vector3D other)
+        {
+            return Math.Atan2(Cross(this, other).GetLength(), Dot(this, other));
+        }
+
         public static double Dot(Vector3D a, Vector3D b)
         {
             return a.X * b.X + a.Y * b.Y + a.Z * b.Z;

@@ -3,6 +3,7 @@ using DorvoTor.Geometry.Mathematics;
 using DorvoTor.Geometry.Primitives;
 using DorvoTor.RhinoX.Converters;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 
 using System.Collections.Generic;
 
@@ -64,9 +65,9 @@ namespace DorvoTor.RhinoX.Extensions
                                                                                     trueCenter.ToPoint3D(),
                                                                                     reprojectionDelegate);
 
-            mesh.Transform(xformations.toCenter.ToTransform());
+            mesh.Transform(xformations.To.ToTransform());
             mesh.Reproject(reprojectionDelegate, trueCenter.ToPoint3D());
-            mesh.Transform(xformations.fromCenter.ToTransform());
+            mesh.Transform(xformations.Back.ToTransform());
 
             return mesh;
         }

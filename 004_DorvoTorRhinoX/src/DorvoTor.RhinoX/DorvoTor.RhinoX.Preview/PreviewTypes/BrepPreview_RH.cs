@@ -27,6 +27,11 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             e.Display.DrawBrepShaded(this.Brep, DisplayMaterial);
         }
 
+        public override void Reproject(Point3d currentCenter, Point3d trueCenter, ReprojectionDelegate reprojectionDelegate)
+        {
+            throw new NotSupportedException();
+        }
+
 
     }
 }

@@ -42,5 +42,10 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
         {
             return new GradientHatchPreview_RH((Hatch)Hatch.Duplicate(), new List<ColorStop>(ColorStops), Point1, Point2, IsLinear, Repeat, BoundaryThickness, BoundaryColor);
         }
+
+        public override void Preview(DrawEventArgs e)
+        {
+            e.Display.DrawGradientHatch(Hatch, ColorStops, Point1, Point2, IsLinear, Repeat, BoundaryThickness, BoundaryColor);
+        }
     }
 }

@@ -44,5 +44,10 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
         {
             e.Display.DrawHatch(this.Hatch, this.Color, this.BoundaryColor);
         }
+
+        public override void Reproject(Point3d currentCenter, Point3d trueCenter, ReprojectionDelegate reprojectionDelegate)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
 {
     public class PlanePreview_RH : ExportAttributesHandler, IRhinoDisplayable, IRhinoBakeable, IDeepCopyable<PlanePreview_RH>
     {
-        public Plane Plane { get; }
+        public Plane Plane { get; internal set; }
         public string Name { get; set; }
         public bool IsVisible { get; set; } = true;
         public double DisplaySize { get; set; } = 10;

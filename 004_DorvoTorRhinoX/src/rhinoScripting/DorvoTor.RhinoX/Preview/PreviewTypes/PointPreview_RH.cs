@@ -3,7 +3,6 @@ using DorvoTor.Geometry.Document.ExportObjects;
 using DorvoTor.Geometry.Preview.Materials;
 using DorvoTor.RhinoX.Extensions;
 using DorvoTor.RhinoX.Preview.Interfaces;
-using DorvoTor.RhinoX.Utils;
 using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.Geometry;
@@ -13,7 +12,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
 {
     public class PointPreview_RH : IRhinoDisplayable, IRhinoBakeable, IDeepCopyable<PointPreview_RH>
     {
-        public Point3d Location { get; }
+        public Point3d Location { get; internal set; }
         public PointMaterial Material { get; set; }
         public PointStyle PointStyle { get; set; }
         public string Name => Material.Name;
@@ -24,7 +23,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
         public PointPreview_RH(Point3d pt, PointMaterial material)
         {
             Location = pt;
-            PointStyle = material.PointStyle;
+            PointStyle = (PointStyle)material.PointStyle;
             Material = material;
             Color = material.PointColor.ToColor();
         }
@@ -32,7 +31,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
         {
             Location = pt;
             PointStyle = pointStyle;
-            Material = new PointMaterial(name, radius, color.ToColour(), pointStyle, 0);
+            Material = new PointMaterial(name, radius, color.ToColour(), (DorvoTor.Geometry.Preview.PointStyle)pointStyle, 0);
             Color = color;
         }
 

@@ -4,7 +4,6 @@ using DorvoTor.Geometry.Interfaces;
 using DorvoTor.Geometry.Preview.Materials;
 using DorvoTor.RhinoX.Extensions;
 using DorvoTor.RhinoX.Preview.Interfaces;
-using DorvoTor.RhinoX.Utils;
 using Rhino;
 using Rhino.Display;
 using Rhino.Geometry;

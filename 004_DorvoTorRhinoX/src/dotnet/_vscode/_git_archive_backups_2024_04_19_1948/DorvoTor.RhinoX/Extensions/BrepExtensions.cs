@@ -40,7 +40,7 @@ public static class BrepExtensions
             RhinoApp.WriteLine("PopulateFlatBrepWithPoint error: invalid brep");
             return outPoint;
         }
-        var newBrep = b.Faces.First().DuplicateFace(duplicateMesh: false).Faces.First();
+        var newBrep = b.Faces.First().DuplicateFace(duplicateMeshes: false).Faces.First();
         newBrep.ShrinkFace(BrepFace.ShrinkDisableSide.ShrinkAllSides);
         var uInterval = newBrep.Domain(0);
         var vInterval = newBrep.Domain(1);

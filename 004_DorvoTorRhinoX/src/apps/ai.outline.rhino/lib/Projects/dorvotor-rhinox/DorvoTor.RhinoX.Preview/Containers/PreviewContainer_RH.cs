@@ -9,7 +9,7 @@ using Rhino;
 using Rhino.FileIO;
 using System.Drawing;
 using DorvoTor.Geometry.Preview.Materials;
-using DorvoTor.Collections.Generic;
+using DorvoTor.Collections;
 
 namespace DorvoTor.RhinoX.Preview.Containers;
 
@@ -330,7 +330,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
     {
         CompressionLevel = 10,
         IncludeVertexColors = true,
-        VertexColorFormat = DracoColorFormat.RGB,
+        VertexColorFormat = DracoColorFormat.RGBA,
         IncludeNormals = true
     };
     var results = DracoCompression.Compress(resultMesh, dracoCompressionOption);
@@ -548,7 +548,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
 
     public void Transform(Transform xform)
     {
-        Planes.ForEach(o => o.Plane.Transform(xform));
+        Planes.ForEach(o => { var plane = o.Plane; plane.Transform(xform); o.Plane = plane; });
         Curves.ForEach(o => o.Geometry.Transform(xform));
         Polylines.ForEach(o => o.Geometry.Transform(xform));
         Lines.ForEach(o => o.Geometry.Transform(xform));
@@ -559,7 +559,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
         GradientHatches.ForEach(o => o.Geometry.Transform(xform));
         Meshes.ForEach(o => o.Geometry.Transform(xform));
         Extrusions.ForEach(o => o.Transform(xform));
-        Points.ForEach(o => o.Location.Transform(xform));
+        Points.ForEach(o => o.Location = xform * o.Location);
         PointCloud.ForEach(o => o.Geometry.Transform(xform));
     }
 }

@@ -1,0 +1,58 @@
+// Stand-in for Grasshopper: the conversions the plug-in's data passes through.
+using System.Drawing;
+using System.Globalization;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+
+namespace Grasshopper.Kernel;
+
+public static class GH_Convert
+{
+    public static Rectangle ToRectangle(RectangleF rec) => Rectangle.Round(rec);
+
+    // Raw values become their goo; null stays null; types without a goo of their own go into a GH_ObjectWrapper.
+    public static IGH_Goo ToGoo(object data) => data switch
+    {
+        null => null,
+        IGH_Goo goo => goo,
+        int i => new GH_Integer(i),
+        double d => new GH_Number(d),
+        bool b => new GH_Boolean(b),
+        string s => new GH_String(s),
+        Color c => new GH_Colour(c),
+        Point3d p => new GH_Point(p),
+        Vector3d v => new GH_Vector(v),
+        Line l => new GH_Line(l),
+        Polyline pl => new GH_Curve(pl.ToPolylineCurve()),
+        Curve c => new GH_Curve(c),
+        Surface s => new GH_Surface(s),
+        Brep b => new GH_Brep(b),
+        Mesh m => new GH_Mesh(m),
+        SubD s => new GH_SubD(s),
+        _ => new GH_ObjectWrapper(data),
+    };
+
+    // Goo of type T is handed out as it is; otherwise the goo casts itself to T, or a new goo of type T casts from it.
+    internal static bool CastGoo<T>(IGH_Goo goo, ref T target)
+    {
+        if (goo is T same) { target = same; return true; }
+        T cast = default;
+        if (goo.CastTo(ref cast)) { target = cast; return true; }
+        if (!typeof(IGH_Goo).IsAssignableFrom(typeof(T)) || typeof(T).IsAbstract) return false;
+        var made = (IGH_Goo)Activator.CreateInstance(typeof(T));
+        if (!made.CastFrom(goo)) return false;
+        target = (T)made;
+        return true;
+    }
+
+    // Goo is read through its value; numbers, booleans and texts convert into one another (numbers round to integers).
+    internal static bool Cast<Q>(object data, out Q target)
+    {
+        if (data is IGH_Goo goo) data = goo.ScriptVariable();
+        target = default;
+        if (data is Q q) { target = q; return true; }
+        if (data is not IConvertible || Type.GetTypeCode(typeof(Q)) == TypeCode.Object) return false;
+        try { target = (Q)Convert.ChangeType(data, typeof(Q), CultureInfo.InvariantCulture); return true; }
+        catch (Exception e) when (e is FormatException or InvalidCastException or OverflowException) { return false; }
+    }
+}

@@ -1,0 +1,4 @@
+// Stand-in for Grasshopper.
+namespace Grasshopper.Kernel;
+
+public enum GH_RuntimeMessageLevel { Warning = 10, Error = 20 }
