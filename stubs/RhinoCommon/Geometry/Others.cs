@@ -87,7 +87,7 @@ namespace Rhino.Geometry
 
     public class SubD : GeometryBase
     {
-        internal SubD() { }
+        public SubD() { }
         internal override IEnumerable<Point3d> Pts => Enumerable.Empty<Point3d>();
         internal override void Xf(Xform xform) { }
     }
