@@ -83,8 +83,8 @@ namespace Rhino.Display
     public struct ColorStop
     {
         public ColorStop(Color color, double t) { Color = color; Position = t; }
-        internal Color Color;
-        internal double Position;
+        public Color Color { get; set; }
+        public double Position { get; set; }
     }
 
     public enum PointStyle { Simple = 0 }
