@@ -150,7 +150,7 @@ public class MaterialTableTests
 
         var pairs = new KeyValuePair<string, PointMaterial>[1];
         table.CopyTo(pairs, 0);
-        Assert.True(table.Contains(pairs[0]));
+        Assert.Contains(pairs[0], table);
         Assert.True(table.Remove(pairs[0]));
         Assert.Empty(table);
 

@@ -10,7 +10,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
 {
     public class LinePreview_RH : PreviewBase_RH, IDeepCopyable<LinePreview_RH>
     {
-        public Line Line { get; private set; }
+        public Line Line { get; internal set; }
         public int Thickness { get; private set; } = 1;
         public StrokeMaterial? Material { get; set; }
 

@@ -550,8 +550,8 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
     {
         Planes.ForEach(o => { var plane = o.Plane; plane.Transform(xform); o.Plane = plane; });
         Curves.ForEach(o => o.Geometry.Transform(xform));
-        Polylines.ForEach(o => o.Geometry.Transform(xform));
-        Lines.ForEach(o => o.Geometry.Transform(xform));
+        Polylines.ForEach(o => { o.Geometry.Transform(xform); o.Polyline.Transform(xform); });
+        Lines.ForEach(o => { o.Geometry.Transform(xform); var line = o.Line; line.Transform(xform); o.Line = line; });
         Texts.ForEach(o => o.Geometry.Transform(xform));
         Breps.ForEach(o => o.Geometry.Transform(xform));
         TextDots.ForEach(o => o.Geometry.Transform(xform));
