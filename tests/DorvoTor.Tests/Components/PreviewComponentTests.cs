@@ -96,12 +96,12 @@ public class PreviewComponentTests : IDisposable
         conduit.Solve(("GeometryMainContainer", Table()), ("Hide Elements Names", new object[0]), ("Show Elements Names", new object[] { "ConduitTest.b" }));
         Assert.Equal(new[] { (Color.Blue, 2.0) }, Canvas.Redraw().Select(d => (d.Color, d.Thickness)));
 
-        Make<Conduit_GH>().Solve(("GeometryMainContainer", Table()), ("Bake", true));
+        Make<Conduit_GH>().Solve(("GeometryMainContainer", Table()), ("Hide Elements Names", new object[] { "ConduitTest.b" }), ("Bake", true));
         var doc = RhinoDoc.ActiveDoc;
         var baked = doc.Layers.Where(l => l.Name.StartsWith("ConduitTest."))
             .ToDictionary(l => l.Name, l => doc.Objects.Where(o => o.Attributes.LayerIndex == l.Index).Select(o => o.Geometry.GetBoundingBox(true).Min.X).ToList());
         Assert.Equal(new[] { 0.0 }, baked["ConduitTest.a"]);
-        Assert.Equal(new[] { 0.0 }, baked["ConduitTest.b"]);
+        Assert.False(baked.ContainsKey("ConduitTest.b"));
         Assert.Equal(new[] { 100.0, 200.0 }, baked["ConduitTest.c"]);
     }
 

@@ -50,6 +50,7 @@ public class Conduit_GH : CustomPreview_GH
         SetPreviewContainer(previewContainer.Unpack());
 
         PreviewFilter = new PreviewFilter_RH(hideLayersFilter, showLayersFilter);
+        Conduit.PreviewContainer.UpdateVisibility(PreviewFilter);
 
         if (bake)
             Conduit.PreviewContainer.PutToRhino();
