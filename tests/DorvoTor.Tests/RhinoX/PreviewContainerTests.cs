@@ -148,5 +148,7 @@ public class PreviewContainerTests
         Assert.Equal(new Point3d[] { P(10, 0), P(20, 0) }, unpacked.Planes.Select(p => Round(p.Plane.Origin)));
         Assert.Equal(1, unpacked.Planes[0].Plane.XAxis.Y, 9);
         Assert.Equal(P(1, 0), inner.Points[0].Location);
+        Assert.Empty(table.Preview.Points);
+        Assert.Equal(5, table.Unpack().Points.Count);
     }
 }
