@@ -71,6 +71,7 @@ public class PreviewContainerTests
     public void DeepCopyIsIndependentOfTheOriginal()
     {
         var pc = Container();
+        pc.PointCloud.Add(new PointCloudPreview_RH(new PointCloud([Point3d.Origin]), Color.Red, 2, "cloud"));
         var copy = pc.DeepCopy();
         copy.Transform(Move(0, 0, 7));
 
@@ -80,6 +81,8 @@ public class PreviewContainerTests
         Assert.Equal(0, pc.Hatches[0].Hatch.GetBoundingBox(true).Min.Z);
         Assert.Equal(P(1, 2, 3), pc.Points[0].Location);
         Assert.Equal(P(1, 2, 10), copy.Points[0].Location);
+        Assert.Equal(7, copy.PointCloud[0].GetBoundingBox().Min.Z);
+        Assert.Equal(0, pc.PointCloud[0].GetBoundingBox().Min.Z);
         Assert.Equal(pc.GetPreviewNames(), copy.GetPreviewNames());
     }
 

@@ -289,6 +289,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
             Extrusions = Extrusions.DeepCopyToList(),
             TextDots = TextDots.DeepCopyToList(),
             Texts = Texts.DeepCopyToList(),
+            PointCloud = PointCloud.DeepCopyToList(),
         };
     }
 
