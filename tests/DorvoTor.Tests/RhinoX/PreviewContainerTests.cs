@@ -94,9 +94,16 @@ public class PreviewContainerTests
         pc.Extrusions.Add(new ExtrusionPreview_RH(new Extrusion_RH(outline, 3, true), Fill("block")));
         pc.Polylines.Add(new PolylinePreview_RH(Square(), Stroke("outline")));
         pc.Lines.Add(new LinePreview_RH(new Line(P(0, 0), P(1, 0)), Stroke("edge")));
+        pc.Texts.Add(new TextPreview_RH("A", Plane.WorldXY, Color.Red, 1, "label"));
+        pc.Texts.Add(pc.Texts[0].DeepCopy());
+        pc.TextDots.Add(new TextDotPreview_RH("B", P(0, 0), Color.Red, "tag"));
 
         pc.Transform(Move(5));
 
+        Assert.Equal(P(5, 0), pc.Texts[0].TextEntity.Plane.Origin);
+        Assert.Equal(P(5, 0), pc.Texts[0].TopViewTextEntity.Plane.Origin);
+        Assert.Equal(P(5, 0), pc.Texts[1].TextEntity.Plane.Origin);
+        Assert.Equal(5, pc.TextDots[0].TextDot.GetBoundingBox(true).Min.X);
         Assert.Equal(P(5, 0), pc.Polylines[0].Polyline[0]);
         Assert.Equal(P(5, 0), pc.Lines[0].Line.From);
         Assert.Equal(P(5, 0), pc.Curves[0].Curve.PointAtStart);

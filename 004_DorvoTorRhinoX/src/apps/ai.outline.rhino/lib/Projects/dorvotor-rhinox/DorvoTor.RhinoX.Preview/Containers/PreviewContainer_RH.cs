@@ -553,9 +553,9 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
         Curves.ForEach(o => o.Geometry.Transform(xform));
         Polylines.ForEach(o => { o.Geometry.Transform(xform); o.Polyline.Transform(xform); });
         Lines.ForEach(o => { o.Geometry.Transform(xform); var line = o.Line; line.Transform(xform); o.Line = line; });
-        Texts.ForEach(o => o.Geometry.Transform(xform));
+        Texts.ForEach(o => { o.Geometry.Transform(xform); if (o.TextEntity != o.Geometry) o.TextEntity.Transform(xform); o.TopViewTextEntity?.Transform(xform); });
         Breps.ForEach(o => o.Geometry.Transform(xform));
-        TextDots.ForEach(o => o.Geometry.Transform(xform));
+        TextDots.ForEach(o => { o.Geometry.Transform(xform); if (o.TextDot != o.Geometry) o.TextDot.Transform(xform); });
         Hatches.ForEach(o => o.Geometry.Transform(xform));
         GradientHatches.ForEach(o => o.Geometry.Transform(xform));
         Meshes.ForEach(o => o.Geometry.Transform(xform));
