@@ -45,12 +45,20 @@ public static class GH_Convert
         return true;
     }
 
-    // Goo is read through its value; numbers, booleans and texts convert into one another (numbers round to integers).
+    // Goo is read through its value; numbers, booleans and texts convert into one another (numbers round to integers),
+    // and a text "x,y,z" or "{x,y,z}" reads as a point.
     internal static bool Cast<Q>(object data, out Q target)
     {
         if (data is IGH_Goo goo) data = goo.ScriptVariable();
         target = default;
         if (data is Q q) { target = q; return true; }
+        if (data is string text && target is Point3d)
+        {
+            var c = text.Trim('{', '}', ' ').Split(',').Select(x => double.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : double.NaN).ToArray();
+            if (c.Length != 3 || c.Any(double.IsNaN)) return false;
+            target = (Q)(object)new Point3d(c[0], c[1], c[2]);
+            return true;
+        }
         if (data is not IConvertible || Type.GetTypeCode(typeof(Q)) == TypeCode.Object) return false;
         try { target = (Q)Convert.ChangeType(data, typeof(Q), CultureInfo.InvariantCulture); return true; }
         catch (Exception e) when (e is FormatException or InvalidCastException or OverflowException) { return false; }

@@ -60,7 +60,7 @@ public class DynamicComponentTests
 
         var constructor = Canvas.Create<SerializerExample_GH>().Solve(
             ("Bool", "true"), ("Bools", new object[] { true, 0 }), ("Integer", 6.8), ("Float", 2), ("Double", "2.5"), ("String", "text"),
-            ("Point3d", a), ("Points3d", new object[] { a, b }), ("Vector3d", new Vector3d(0, 0, 1)), ("Line", new Line(a, b)),
+            ("Point3d", "{1,2,0}"), ("Points3d", new object[] { a, b }), ("Vector3d", new Vector3d(0, 0, 1)), ("Line", new Line(a, b)),
             ("Curve", curve), ("Surface", surface), ("Brep", brep), ("Mesh", mesh), ("SubD", subD),
             ("TestObject", inner), ("TestObjects", new object[] { inner, other }));
 
@@ -71,6 +71,7 @@ public class DynamicComponentTests
         Assert.Equal(2f, built.Float);
         Assert.Equal(2.5, built.Double);
         Assert.Equal("text", built.String);
+        Assert.Equal(a, built.Point3d);
         Assert.Equal(new[] { a, b }, built.Points3d);
         Assert.Equal((a, b), (built.Line.From, built.Line.To));
         Assert.Equal(new Vector3d(0, 0, 1), built.Vector3d);
