@@ -10,7 +10,7 @@ namespace Rhino
 
     public enum UnitSystem
     {
-        None = 0, Microns = 1, Millimeters = 2, Centimeters = 3, Meters = 4, Kilometers = 5, Decimeters = 14, Unset = 255
+        Millimeters = 2, Centimeters = 3, Meters = 4, Kilometers = 5, Decimeters = 14
     }
 
     /// <summary>A document held in memory: layers, objects, materials and views.</summary>

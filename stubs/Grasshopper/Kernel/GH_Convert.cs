@@ -32,17 +32,20 @@ public static class GH_Convert
         _ => new GH_ObjectWrapper(data),
     };
 
-    // Goo of type T is handed out as it is; otherwise the goo casts itself to T, or a new goo of type T casts from it.
-    internal static bool CastGoo<T>(IGH_Goo goo, ref T target)
+    // Goo of type T is handed out as it is; otherwise the goo casts itself to T, or a new goo of type T casts from it;
+    // failing that, the owner gets an error.
+    internal static bool CastGoo<T>(IGH_Goo goo, ref T target, GH_ActiveObject owner)
     {
         if (goo is T same) { target = same; return true; }
         T cast = default;
         if (goo.CastTo(ref cast)) { target = cast; return true; }
-        if (!typeof(IGH_Goo).IsAssignableFrom(typeof(T)) || typeof(T).IsAbstract) return false;
-        var made = (IGH_Goo)Activator.CreateInstance(typeof(T));
-        if (!made.CastFrom(goo)) return false;
-        target = (T)made;
-        return true;
+        if (typeof(IGH_Goo).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract)
+        {
+            var made = (IGH_Goo)Activator.CreateInstance(typeof(T));
+            if (made.CastFrom(goo)) { target = (T)made; return true; }
+        }
+        owner.AddRuntimeMessage(GH_RuntimeMessageLevel.Error, $"Data conversion failed from {goo.TypeName} to {typeof(T).Name}");
+        return false;
     }
 
     // Goo is read through its value; numbers, booleans and texts convert into one another (numbers round to integers),

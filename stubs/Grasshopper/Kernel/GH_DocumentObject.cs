@@ -14,19 +14,13 @@ public abstract class GH_DocumentObject : IGH_DocumentObject
         Name = name;
         NickName = nickname;
         Description = description;
-        Category = category;
-        SubCategory = subCategory;
     }
 
     public string Name { get; set; }
     public string NickName { get; set; }
     public string Description { get; set; }
-    public string Category { get; set; }
-    public string SubCategory { get; set; }
 
     public abstract Guid ComponentGuid { get; }
-
-    public IGH_Attributes Attributes { get => m_attributes; set => m_attributes = value; }
 
     protected virtual Bitmap Icon => null;
 

@@ -39,8 +39,6 @@ public abstract class GH_Param<T> : GH_ActiveObject, IGH_Param where T : class, 
     {
         item = null;
         var goo = GH_Convert.ToGoo(data);
-        if (goo == null || GH_Convert.CastGoo(goo, ref item)) return true;
-        AddRuntimeMessage(GH_RuntimeMessageLevel.Error, $"Data conversion failed from {goo.TypeName} to {typeof(T).Name}");
-        return false;
+        return goo == null || GH_Convert.CastGoo(goo, ref item, this);
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for Grasshopper: the data access handed to SolveInstance, one iteration: an item input gives its first item.
 using System.Collections;
 using Grasshopper.Kernel.Data;
-using Grasshopper.Kernel.Types;
 
 namespace Grasshopper.Kernel;
 
@@ -14,7 +13,7 @@ internal class GH_StructureIterator : IGH_DataAccess
     public bool GetData<T>(int index, ref T destination)
     {
         var goo = Input(index)?.VolatileData.AllData(false).FirstOrDefault();
-        return goo != null && Cast(goo, ref destination);
+        return goo != null && GH_Convert.CastGoo(goo, ref destination, _owner);
     }
 
     public bool GetDataList<T>(int index, List<T> list)
@@ -24,7 +23,7 @@ internal class GH_StructureIterator : IGH_DataAccess
         foreach (var goo in param.VolatileData.AllData(true))
         {
             T item = default;
-            if (Cast(goo, ref item)) list.Add(item);
+            if (GH_Convert.CastGoo(goo, ref item, _owner)) list.Add(item);
         }
         return true;
     }
@@ -41,11 +40,4 @@ internal class GH_StructureIterator : IGH_DataAccess
     }
 
     private IGH_Param Input(int index) => index >= 0 && index < _owner.Params.Input.Count ? _owner.Params.Input[index] : null;
-
-    private bool Cast<T>(IGH_Goo goo, ref T destination)
-    {
-        if (GH_Convert.CastGoo(goo, ref destination)) return true;
-        _owner.AddRuntimeMessage(GH_RuntimeMessageLevel.Error, $"Data conversion failed from {goo.TypeName} to {typeof(T).Name}");
-        return false;
-    }
 }

@@ -24,9 +24,7 @@ namespace Rhino.Display
         {
             foreach (var conduit in Registered.ToList())
             {
-                var bbox = new CalculateBoundingBoxEventArgs(pipeline);
-                conduit.CalculateBoundingBox(bbox);
-                pipeline.Bounds.Union(bbox.Box);
+                conduit.CalculateBoundingBox(new CalculateBoundingBoxEventArgs(pipeline));
                 conduit.PreDrawObjects(new DrawEventArgs(pipeline));
             }
         }
@@ -40,9 +38,8 @@ namespace Rhino.Display
 
     public class CalculateBoundingBoxEventArgs : DrawEventArgs
     {
-        internal BoundingBox Box = BoundingBox.Empty;
         internal CalculateBoundingBoxEventArgs(DisplayPipeline display) : base(display) { }
-        public void IncludeBoundingBox(BoundingBox box) => Box.Union(box);
+        public void IncludeBoundingBox(BoundingBox box) { }
     }
 
     public class DisplayPipeline
@@ -52,8 +49,6 @@ namespace Rhino.Display
 
         /// <summary>The draw calls of the last redraw, in order (not part of RhinoCommon).</summary>
         public List<(string Method, string Geometry, Color Color, double Thickness)> DrawCalls { get; } = new();
-
-        internal BoundingBox Bounds = BoundingBox.Empty;
 
         void Record(string method, object geometry, Color color, double thickness = 0) =>
             DrawCalls.Add((method, geometry?.GetType().Name, color, thickness));

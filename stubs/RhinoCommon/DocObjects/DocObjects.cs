@@ -63,8 +63,8 @@ namespace Rhino.DocObjects
         public int LayerIndexFilter { get; set; } = -1;
     }
 
-    public enum ObjectColorSource { ColorFromLayer = 0, ColorFromObject = 1 }
-    public enum ObjectMaterialSource { MaterialFromLayer = 0, MaterialFromObject = 1 }
+    public enum ObjectColorSource { ColorFromObject = 1 }
+    public enum ObjectMaterialSource { MaterialFromObject = 1 }
     public enum TextOrientation { InPlane = 0 }
-    public enum TextHorizontalAlignment { Left = 0 }
+    public enum TextHorizontalAlignment { }
 }

@@ -59,7 +59,7 @@ namespace Rhino.Geometry
 
         // parameter t <-> local vertex position s (0..n-1)
         double Local(double t) { var d = Domain; return d.Length == 0 ? 0 : Math.Clamp((t - d.T0) / d.Length, 0, 1) * (N - 1); }
-        double Param(double s) => Domain.At(s / Math.Max(N - 1, 1));
+        internal double Param(double s) => Domain.At(s / Math.Max(N - 1, 1));
         int Seg(double s) => Math.Clamp((int)Math.Floor(s), 0, Math.Max(N - 2, 0));
         Point3d At(double s) { if (N == 1) return V[0]; int i = Seg(s); return V[i] + (V[i + 1] - V[i]) * (s - i); }
 

@@ -17,7 +17,6 @@ namespace Rhino.Geometry.Intersect
         static CurveIntersections Find(Curve a, Curve b, double tol, double overlapTol, Func<int, int, bool> pair)
         {
             var events = new List<IntersectionEvent>();
-            double ParamA(double s) => a.Domain.At(s / Math.Max(a.N - 1, 1));
             for (int i = 0; i < a.N - 1; i++)
                 for (int j = 0; j < b.N - 1; j++)
                 {
@@ -31,14 +30,14 @@ namespace Rhino.Geometry.Intersect
                         double lo = Math.Max(0, Math.Min(u0, u1)), hi = Math.Min(1, Math.Max(u0, u1));
                         if (hi >= lo && (hi - lo) * d1.Length > overlapTol)
                         {
-                            events.Add(new IntersectionEvent { IsOverlap = true, ParameterA = ParamA(i + lo), PointA = p + d1 * lo, PointA2 = p + d1 * hi });
+                            events.Add(new IntersectionEvent { IsOverlap = true, ParameterA = a.Param(i + lo), PointA = p + d1 * lo, PointA2 = p + d1 * hi });
                             continue;
                         }
                     }
                     var (sa, sb) = K.SegmentSegmentParameters(p, q, r, s);
                     Point3d pa = p + d1 * sa, pb = r + d2 * sb;
                     if (pa.DistanceTo(pb) <= tol && !events.Any(e => e.PointA.DistanceTo(pa) <= tol))
-                        events.Add(new IntersectionEvent { IsPoint = true, ParameterA = ParamA(i + sa), PointA = pa });
+                        events.Add(new IntersectionEvent { IsPoint = true, ParameterA = a.Param(i + sa), PointA = pa });
                 }
             events.RemoveAll(e => e.IsPoint && events.Any(o => o.IsOverlap && e.PointA.DistanceTo(K.OnSegment(e.PointA, o.PointA, o.PointA2)) <= tol));
             return new CurveIntersections(events.OrderBy(e => e.ParameterA).ToList());

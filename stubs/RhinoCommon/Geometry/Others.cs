@@ -6,32 +6,20 @@ namespace Rhino.Geometry
 {
     public class Hatch : GeometryBase
     {
-        internal Plane Plane;
         internal Curve Outer;
         internal List<Curve> Inner;
-        internal int PatternIndex;
-        internal double Rotation, Scale;
 
-        internal override IEnumerable<Point3d> Pts => Outer.V;
-        internal override void Xf(Xform xform) { Outer.Xf(xform); Inner.ForEach(c => c.Xf(xform)); Plane.Transform(xform); }
+        internal override IEnumerable<Point3d> Pts => Outer.V.Concat(Inner.SelectMany(c => c.V));
+        internal override void Xf(Xform xform) { Outer.Xf(xform); Inner.ForEach(c => c.Xf(xform)); }
         public override bool IsValid => Outer.IsValid;
-        public override GeometryBase Duplicate()
-        {
-            var h = (Hatch)MemberwiseClone();
-            h.Outer = Outer.DuplicateCurve(); h.Inner = Inner.Select(c => c.DuplicateCurve()).ToList();
-            return h;
-        }
+        public override GeometryBase Duplicate() => new Hatch { Outer = Outer.DuplicateCurve(), Inner = Inner.Select(c => c.DuplicateCurve()).ToList() };
 
         public static Hatch[] Create(Curve curve, int hatchPatternIndex, double rotationRadians, double scale, double tolerance) =>
             Create(new[] { curve }, hatchPatternIndex, rotationRadians, scale, tolerance);
 
         /// <summary>One hatch per outer loop, with the closed curves nested directly in it as holes.</summary>
         public static Hatch[] Create(IEnumerable<Curve> curves, int hatchPatternIndex, double rotationRadians, double scale, double tolerance) =>
-            K.Regions(curves, tolerance).Select(r => new Hatch
-            {
-                Plane = r.plane, Outer = r.outer.DuplicateCurve(), Inner = r.holes.Select(c => c.DuplicateCurve()).ToList(),
-                PatternIndex = hatchPatternIndex, Rotation = rotationRadians, Scale = scale
-            }).ToArray();
+            K.Regions(curves, tolerance).Select(r => new Hatch { Outer = r.outer.DuplicateCurve(), Inner = r.holes.Select(c => c.DuplicateCurve()).ToList() }).ToArray();
     }
 
     public class PointCloud : GeometryBase
@@ -47,24 +35,22 @@ namespace Rhino.Geometry
 
     public class TextDot : GeometryBase
     {
-        internal string Text;
         internal Point3d Point;
-        public TextDot(string text, Point3d location) { Text = text; Point = location; }
+        public TextDot(string text, Point3d location) { Point = location; }
         internal override IEnumerable<Point3d> Pts => new[] { Point };
         internal override void Xf(Xform xform) => Point = xform * Point;
     }
 
     public abstract class AnnotationBase : GeometryBase
     {
-        internal bool Bold, Italic;
         public Plane Plane { get; set; }
         public string PlainText { get; internal set; }
         public double TextHeight { get; set; } = 1;
         public double DimensionScale { get; set; } = 1;
         public Font Font { get; set; } = new Font("Arial");
         public TextHorizontalAlignment TextHorizontalAlignment { get; set; }
-        public bool SetBold(bool set_on) { Bold = set_on; return true; }
-        public bool SetItalic(bool set_on) { Italic = set_on; return true; }
+        public bool SetBold(bool set_on) => true;
+        public bool SetItalic(bool set_on) => true;
         internal override IEnumerable<Point3d> Pts => new[] { Plane.Origin };
         internal override void Xf(Xform xform) { var p = Plane; p.Transform(xform); Plane = p; }
     }

@@ -32,7 +32,7 @@ namespace Rhino.Geometry
         public bool IsValid => Count >= 2 && this.All(p => p.IsValid) && Enumerable.Range(1, Count - 1).All(i => this[i] != this[i - 1])
             && !(Count == 3 && this[0] == this[2]);
         public bool IsClosed => Count >= 4 && this[0] == this[Count - 1];
-        public double Length => Enumerable.Range(1, Math.Max(Count - 1, 0)).Sum(i => this[i].DistanceTo(this[i - 1]));
+        public double Length => ToPolylineCurve().GetLength();
         public int SegmentCount => Math.Max(Count - 1, 0);
         public Line SegmentAt(int index) => new Line(this[index], this[index + 1]);
         public Polyline Duplicate() => new Polyline(this);

@@ -20,6 +20,8 @@ namespace Rhino.Geometry
             U = Profile.Domain; W = new Interval(0, direction.Length);
         }
 
+        internal Surface(Surface surface) : this(surface.Profile, surface.Direction) { U = surface.U; W = surface.W; }
+
         internal override IEnumerable<Point3d> Pts => Profile.V.Concat(Profile.V.Select(p => p + Direction));
         internal override void Xf(Xform xform)
         {
@@ -87,10 +89,7 @@ namespace Rhino.Geometry
         internal bool Flipped;
         internal int Index = -1;
 
-        internal BrepFace(Surface surface, List<Curve> loops) : base(surface.Profile, surface.Direction)
-        {
-            U = surface.U; W = surface.W; Loops = loops;
-        }
+        internal BrepFace(Surface surface, List<Curve> loops) : base(surface) { Loops = loops; }
 
         internal static BrepFace Planar(Plane plane, Curve outer, IEnumerable<Curve> holes)
         {
@@ -306,6 +305,6 @@ namespace Rhino.Geometry.Collections
     {
         readonly Brep _brep;
         internal BrepSurfaceList(Brep brep) { _brep = brep; }
-        public Surface this[int index] => new Surface(_brep.F[index].Profile, _brep.F[index].Direction) { U = _brep.F[index].U, W = _brep.F[index].W };
+        public Surface this[int index] => new Surface(_brep.F[index]);
     }
 }

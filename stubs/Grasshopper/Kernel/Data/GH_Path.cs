@@ -3,7 +3,5 @@ namespace Grasshopper.Kernel.Data;
 
 public class GH_Path
 {
-    public GH_Path(params int[] path) => Indices = path;
-
-    public int[] Indices { get; }
+    public GH_Path(params int[] path) { }
 }

@@ -5,7 +5,5 @@ namespace Grasshopper.Kernel.Data;
 
 public interface IGH_Structure
 {
-    int DataCount { get; }
-    bool IsEmpty { get; }
     IEnumerable<IGH_Goo> AllData(bool skipNulls);
 }
