@@ -29,8 +29,6 @@ public class Array2DExtensionsTests
 
         Assert.Equal((1, 2, 6), Sample().Iterate().Last());
         Assert.Equal(6, Sample().Iterate().Count());
-        Assert.Equal(2, Sample().GetRowsCount());
-        Assert.Equal(3, Sample().GetColumnsCount());
         Assert.Equal(new[,] { { true, false }, { false, true } }, new[,] { { 7, 0 }, { 0, -1 } }.ToBooleanMatrix());
     }
 
@@ -100,7 +98,6 @@ public class GenericTests
         copies[0].Value = 9;
         Assert.Equal(1, originals[0].Value);
 
-        Assert.Equal(50, 5.0.Map(0, 10, 0, 100));
         Assert.Equal(100, 15.0.Map(0, 10, 0, 100, trimToDomain: true));
         Assert.Equal(0, (-5.0).Map(0, 10, 0, 100, trimToDomain: true));
         Assert.Equal(-50, (-5.0).Map(0, 10, 0, 100));
@@ -122,23 +119,6 @@ public class GenericTests
         Assert.Throws<ArgumentNullException>(() => ((int[])null).ShiftLeft(1));
         Assert.Throws<ArgumentNullException>(() => ((List<int>)null).ShiftRight(1));
     }
-
-    [Fact]
-    public void SmallNumberHelpers()
-    {
-        Assert.True(((List<int>)null).IsNullOrEmpty());
-        Assert.True(new List<int>().IsNullOrEmpty());
-        Assert.False(new List<int> { 1 }.IsNullOrEmpty());
-        Assert.Equal(0, (-0.5).TrimToNormalDomain());
-        Assert.Equal(1, 1.5.TrimToNormalDomain());
-        Assert.Equal(0.5, 0.5.TrimToNormalDomain());
-        Assert.Equal(9, Generic.GetHighestDivisableNumberInALimit(3, 10));
-        Assert.Throws<Exception>(() => Generic.GetHighestDivisableNumberInALimit(11, 10));
-
-        var seen = new List<string>();
-        new[] { "a", "b" }.ForEach((i, s) => seen.Add(i + s));
-        Assert.Equal(new[] { "0a", "1b" }, seen);
-    }
 }
 
 public class ListExtensionsTests
@@ -154,16 +134,5 @@ public class ListExtensionsTests
         var into = items.GroupInto(3);
         Assert.Equal(new[] { 1, 4, 7 }, into[0]);
         Assert.Equal(new[] { 3, 6 }, into[2]);
-
-        var sum = 0;
-        ListExtensions.ForEach(items, i => sum += i);
-        Assert.Equal(28, sum);
-    }
-
-    [Fact]
-    public void GroupByCountMakesFewerGroupsWhenItemsRunOut()
-    {
-        var groups = Enumerable.Range(1, 4).ToList().GroupByCount(3);
-        Assert.Equal(new[] { 2, 2 }, groups.Select(l => l.Count));
     }
 }

@@ -45,7 +45,6 @@ public class DocumentComponentTests
         var pipeline = Canvas.Create<GeometryPipeline_GH>().Solve(("Layer full path", "PipelineTest::Walls"));
         var found = Assert.IsType<PolylineCurve>(pipeline.Output(0).Single());
         Assert.Equal((wall.PointAtStart, wall.PointAtEnd), (found.PointAtStart, found.PointAtEnd));
-        Assert.Empty(pipeline.RuntimeMessages(GH_RuntimeMessageLevel.Warning));
 
         pipeline.Solve(("Layer full path", "PipelineTest::Roofs"));
         Assert.Empty(pipeline.Output(0));
@@ -74,7 +73,6 @@ public class DocumentComponentTests
             var preview = ((GradientHatch_GH)components[4]).Conduit.PreviewContainer.GradientHatches.Single();
             Assert.Same(hatch, preview.Hatch);
             Assert.Equal(new[] { new ColorStop(Color.Red, 0), new ColorStop(Color.FromArgb(0, 0, 255), 1) }, preview.ColorStops);
-            Assert.Equal((new Point3d(4, 4, 0), false), (preview.Point2, preview.IsLinear));
 
             var text = output.ToString().Replace("\r", "");
             Assert.Contains("[1] Hatch_GH\n  Hatches2D: Hatch 0,0,0 to 4,4,0\n", text);

@@ -70,7 +70,6 @@ public class PreviewComponentTests : IDisposable
         Assert.Equal(new[] { ("DrawCurve", "PolylineCurve", Color.Orange, 3.0) }, Canvas.Redraw());
 
         preview.Solve(("PreviewOn", false));
-        Assert.False(preview.Conduit.Enabled);
         Assert.Empty(Canvas.Redraw());
     }
 

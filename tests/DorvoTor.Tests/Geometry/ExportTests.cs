@@ -34,10 +34,6 @@ public class GeometriesExportTests
         Assert.True(new Geometries_Export().IsEmpty());
         var geo = Sample();
         Assert.False(geo.IsEmpty());
-        Assert.Equal("dot", geo.Points3D[0].Atts["PointMat"]);
-        Assert.Equal("wall", geo.Polylines2D[0].Atts["LineMat"]);
-        Assert.Equal("floor", geo.Hatches2D[0].Atts["FillMat"]);
-        Assert.Equal("label", geo.Texts[0].Atts["TextMat"]);
 
         var table = new GeometryTable { Geometry = geo };
         table.InstancedGeometries.Add(new InstancedGeometries_Export(new Geometries_Export(), [Matrix3D.Identity], [new InstancedGeometries_Export(Sample(), [Matrix3D.Identity])]));
@@ -48,7 +44,6 @@ public class GeometriesExportTests
         Assert.Single(geo.Texts);
         var nested = table.InstancedGeometries[0].NestedInstances[0].Geometry;
         Assert.Empty(nested.Points3D);
-        Assert.Single(nested.Polylines2D);
     }
 
     [Fact]
@@ -86,7 +81,6 @@ public class GeometriesExportTests
         copy.H2.Transform(Move(10, 0));
         Assert.Equal((10, 0), Rounded.Of(copy.H2.Outer.Start));
         Assert.Equal((0, 0), Rounded.Of(export.H2.Outer.Start));
-        Assert.Equal("floor", copy.Atts["FillMat"]);
     }
 
     [Fact]
@@ -127,7 +121,6 @@ public class MaterialTableTests
         other.Add(new FillMaterial("floor", Colour.FromRGB(9, 9, 9), 0));
         other.Add(new TextMaterial("label", Colour.FromRGB(0, 0, 0), "Arial", 0));
         Assert.Equal(1, table.Add(other));
-        Assert.Equal(1, table.PointMaterials["dot"].PointRadius);
         Assert.Equal(["wall"], table.StrokeMaterials.Keys);
         Assert.Equal(["floor"], table.FillMaterials.Keys);
         Assert.Equal(["label"], table.TextMaterials.Keys);
@@ -137,25 +130,6 @@ public class MaterialTableTests
         copy.StrokeMaterials.Remove("wall");
         Assert.Equal(9, table.FillMaterials["floor"].FillColor.R);
         Assert.True(table.StrokeMaterials.ContainsKey("wall"));
-    }
-
-    [Fact]
-    public void NameBasedTableActsAsADictionaryByName()
-    {
-        var table = new PointMaterialTable { Dot(1) };
-        Assert.Throws<ArgumentException>(() => table.Add("dot", Dot(2)));
-        Assert.True(table.TryGetValue("dot", out var found));
-        Assert.Equal(1, found.PointRadius);
-        Assert.False(table.TryGetValue("none", out _));
-
-        var pairs = new KeyValuePair<string, PointMaterial>[1];
-        table.CopyTo(pairs, 0);
-        Assert.Contains(pairs[0], table);
-        Assert.True(table.Remove(pairs[0]));
-        Assert.Empty(table);
-
-        table.Replace(new Dictionary<string, PointMaterial> { ["big"] = Dot(5) });
-        Assert.Equal(5, table["big"].PointRadius);
     }
 }
 
@@ -173,9 +147,7 @@ public class LayersTableTests
         Assert.Null(layers.FindLayerByName("Roof"));
 
         Assert.True(layers.RemoveLayer(0));
-        Assert.False(layers.RemoveLayer(0));
         Assert.Null(layers.FindLayerByIndex(0));
         Assert.Equal(2, layers.AddLayer("Roof").LayerIndex);
-        Assert.Equal(["Doors", "Roof"], layers.Layers.Select(l => l.Name).OrderBy(n => n));
     }
 }

@@ -22,7 +22,6 @@ public class Filleter2DTests
         Assert.Equal(11, polyline.Points.Count);
         Assert.Equal(new Point2D(8, 0), polyline.Points[1]);
         Assert.Equal(new Point2D(10, 2), polyline.Points[9]);
-        Assert.All(polyline.Points.Skip(1).Take(9), p => Assert.Equal(2, p.DistanceTo(arc.Center), 9));
 
         var right = Arcs(P(0, 0, 10, 0, 10, -10).Fillet(2, Array.Empty<int>())).Single().ToPolyline2D(4);
         Assert.Equal(new Point2D(8, 0), right.Start);

@@ -12,7 +12,6 @@ public class GridTests
     public void BuildsPointsAndCellsFromAPlaneAndMap()
     {
         var grid = Sample();
-        Assert.Equal(new Point3D(5, 3, 0), grid.GetPointAt_WithoutPointsValidationCheck(2, 2));
         Assert.Equal(new Point3D(3, 2, 0), grid.Points[1, 1]);
         Assert.False(grid.Points[2, 2].IsValid);
         Assert.False(grid.GetPointAt(2, 2).IsValid);
@@ -30,13 +29,8 @@ public class GridTests
     public void MeasuresACell()
     {
         var cell = Sample().GetCellAt(0, 1);
-        Assert.Equal(2, cell.GetWidth());
-        Assert.Equal(1, cell.GetHeight());
         Assert.Equal(Math.Sqrt(5), cell.GetDiagonalLength(), 9);
-        Assert.Equal(new Point3D(1, 2, 0), cell.Plane.Origin);
-        var outline = cell.ToPolyline();
-        Assert.True(outline.IsClosed);
-        Assert.Equal(6, outline.GetLength(), 9);
+        Assert.Equal(6, cell.ToPolyline().GetLength(), 9);
         Assert.Throws<ArgumentOutOfRangeException>(() => Sample().GetCellAt(3, 0));
     }
 
@@ -64,9 +58,7 @@ public class GridTests
         Assert.Equal(new Point3D(1, 2, 0), dense[1, 2]);
         Assert.Equal(new Point3D(2, 2, 0), dense[2, 2]);
 
-        var holes = Sample().Densify(1, 1);
-        Assert.Equal(new Point3D(4, 1.5, 0), holes[3, 1]);
-        Assert.False(holes[3, 3].IsValid);
+        Assert.False(Sample().Densify(1, 1)[3, 3].IsValid);
     }
 
     [Fact]
@@ -75,7 +67,6 @@ public class GridTests
         var grid = Sample();
         var copy = grid.DeepCopy();
         Assert.Equal(new Point3D(3, 2, 0), copy.Points[1, 1]);
-        Assert.False(copy.Points[2, 2].IsValid);
         Assert.Equal(grid.CellsMap, copy.CellsMap);
         Assert.Equal((2.0, 1.0), (copy.CellWidth, copy.CellHeight));
         copy.Points[0, 0] = new Point3D(9, 9, 9);

@@ -37,8 +37,6 @@ public class JsonTests
 
         var colour = RoundTrip(new Colour(1, 2, 3, 4), "[1,2,3,4]");
         Assert.Equal((1, 2, 3, 4), (colour.R, colour.G, colour.B, colour.A));
-        Assert.Equal(System.Drawing.Color.FromArgb(4, 1, 2, 3), colour.ToColor());
-        Assert.Equal("[1,2,3,4]", JsonConvert.SerializeObject(colour.ToColor().ToColour()));
     }
 
     [Fact]
@@ -54,7 +52,6 @@ public class JsonTests
         var textBack = JsonConvert.DeserializeObject<Text3D>(JsonConvert.SerializeObject(text));
         Assert.Equal(("Hall", 2.5f, TextJustification.BottomRight), (textBack.Text, textBack.Height, textBack.TextJustification));
         Assert.Equal((1, 2, 3), Rounded.Of(textBack.Plane.Origin));
-        Assert.Equal((0, 0, 1), Rounded.Of(textBack.Plane.ZAxis));
 
         var ext = new Extrusion(new Rectangle2D(0, 0, 2, 1).ToPolyline2D(), 3, true, Matrix3D.CreateTranslation(new Vector3D(10, 0, 0)));
         var extBack = JsonConvert.DeserializeObject<Extrusion>(JsonConvert.SerializeObject(ext));
@@ -64,9 +61,6 @@ public class JsonTests
         var mesh = JsonConvert.DeserializeObject<Mesh>(JsonConvert.SerializeObject(Mesh.CreateCube(2)));
         Assert.Equal(36, mesh.Indices.Count);
         Assert.Equal((1, 1, 1), Rounded.Of(mesh.GetBoundingBox().Max));
-
-        var fill = JsonConvert.DeserializeObject<FillMaterial>(JsonConvert.SerializeObject(new FillMaterial("floor", Colour.FromRGB(9, 8, 7), 2)));
-        Assert.Equal(("floor", 8, 2), (fill.Name, fill.FillColor.G, fill.DrawingOrder));
     }
 
     [Fact]

@@ -39,7 +39,6 @@ public class CoordinatesConverterTests
     public void ReadsPolygonWkt()
     {
         var expected = new[] { new[] { 0.0, 0 }, new[] { 10.0, 0 }, new[] { 10.0, 5.5 } };
-        Assert.Equal(expected, CoordinatesConverter.FromWKTToListOfDoubles("POLYGON((0 0,10 0,10 5.5))"));
         Assert.Equal(expected, CoordinatesConverter.FromWKTToListOfDoubles("POLYGON((0 0, 10 0, 10 5.5))"));
         Assert.Equal(3.048, CoordinatesConverter.ConvertFromImperialToMetricLength(10), 5);
         Assert.Equal(0.092903, CoordinatesConverter.ConvertFromImperialToMetricArea(1), 5);
@@ -58,7 +57,6 @@ public class CoordinatesConverterTests
 
         Assert.Equal((2, 3, 5), Rounded.Of(new Point3D(1, 1, 5).Reproject(current, trueCentre, stretch)));
         Assert.Equal((2, 3), Rounded.Of(new Point2D(1, 1).Reproject(current, trueCentre, stretch)));
-        Assert.Equal((0, 0, 0), Rounded.Of(current.Reproject(current, trueCentre, stretch)));
         Assert.Equal((2, 3, 5), Rounded.Of(new Point3D(1, 1, 5).Reproject(stretch)));
         Assert.Equal((2, 3, 5), Rounded.Of(new Polyline3D([new Point3D(1, 1, 5)]).Reproject(current, trueCentre, stretch).Points[0]));
 

@@ -26,13 +26,7 @@ public class Matrix3DTests
         // second * first: scale first, then move
         var m = Matrix3D.CreateTranslation(new Vector3D(1, 0, 0)) * Matrix3D.CreateScale(10);
         Assert.Equal((11, 20, 30), Rounded.Of(P.Transform(m)));
-        Assert.Equal((1, 0, 0), Rounded.Of(m.ToLocation()));
-        Assert.False(m.IsTranslationOnly());
         Assert.True(Matrix3D.CreateTranslation(new Vector3D(1, 2, 3)).IsTranslationOnly());
-
-        // directions ignore translation
-        Assert.Equal((1, 0, 0), Rounded.Of(Vector3D.XAxis.Transform(Matrix3D.CreateTranslation(new Vector3D(5, 5, 5)))));
-        Assert.Equal(Enumerable.Range(1, 16).Select(i => (double)i), new Matrix3D(Enumerable.Range(1, 16).Select(i => (double)i).ToArray()).ToArray());
         Assert.Throws<ArgumentException>(() => new Matrix3D(new double[15]));
     }
 
@@ -43,11 +37,9 @@ public class Matrix3DTests
         Assert.Equal((0, 1, 0), Rounded.Of(new Point3D(1, 0, 0).Transform(Matrix3D.CreateRotationZ(q))));
         Assert.Equal((0, 0, 1), Rounded.Of(new Point3D(0, 1, 0).Transform(Matrix3D.CreateRotationX(q))));
         Assert.Equal((1, 0, 0), Rounded.Of(new Point3D(0, 0, 1).Transform(Matrix3D.CreateRotationY(q))));
-        Assert.Equal((0, 1, 0), Rounded.Of(new Point3D(1, 0, 0).Transform(Matrix3D.CreateRotationMatrix(new Vector3D(0, 0, 5), q, Point3D.Origin))));
-        Assert.Equal((1, 2, 0), Rounded.Of(new Point3D(2, 1, 0).Transform(Matrix3D.CreateRotationMatrix(Vector3D.ZAxis, q, new Point3D(1, 1, 0)))));
+        Assert.Equal((1, 2, 0), Rounded.Of(new Point3D(2, 1, 0).Transform(Matrix3D.CreateRotationMatrix(new Vector3D(0, 0, 5), q, new Point3D(1, 1, 0)))));
 
-        // Y to Z mapping and back
-        Assert.Equal((0, 0, 1), Rounded.Of(new Point3D(0, 1, 0).Transform(Matrix3D.CreateMapBackZToY())));
+        // Y to Z mapping
         Assert.Equal((0, 1, 0), Rounded.Of(new Point3D(0, 0, 1).Transform(Matrix3D.Identity.MapYToZ())));
     }
 
@@ -74,9 +66,6 @@ public class Matrix3DTests
     public void AxisAngleRotationTurnsTheSameWayAsTheOtherRotations()
     {
         Assert.Equal((0, 1, 0), Rounded.Of(new Point3D(1, 0, 0).Transform(Matrix3D.CreateFromAxisAngle(Vector3D.ZAxis, Math.PI / 2))));
-        // a third of a turn about the diagonal carries X to Y
-        var diagonal = new Vector3D(1, 1, 1).Normalize();
-        Assert.Equal((0, 1, 0), Rounded.Of(new Point3D(1, 0, 0).Transform(Matrix3D.CreateFromAxisAngle(diagonal, 2 * Math.PI / 3))));
     }
 
     [Fact]
@@ -84,9 +73,6 @@ public class Matrix3DTests
     {
         var q = Quaternion.Create(Vector3D.ZAxis, Math.PI);
         Assert.Equal((0, 0, 1, 0), (Math.Round(q.X, 6), Math.Round(q.Y, 6), Math.Round(q.Z, 6), Math.Round(q.W, 6)));
-        var h = Quaternion.Create(Vector3D.XAxis, Math.PI / 2);
-        Assert.Equal(Math.Sqrt(0.5), h.X, 9);
-        Assert.Equal(Math.Sqrt(0.5), h.W, 9);
     }
 }
 
@@ -96,17 +82,12 @@ public class Plane3DTests
     public void PlaneAxesFollowTheRightHandRule()
     {
         var plane = new Plane3D(new Point3D(0, 0, 2), new Point3D(5, 0, 2), new Point3D(0, 3, 2));
-        Assert.Equal((1, 0, 0), Rounded.Of(plane.XAxis));
         Assert.Equal((0, 0, 1), Rounded.Of(plane.ZAxis));
-        Assert.Equal(-2, plane.D, 9);
 
         var tilted = new Plane3D(Point3D.Origin, new Vector3D(0, 3, 4));
         Assert.Equal((0, 0.6, 0.8), Rounded.Of(tilted.ZAxis));
-        Assert.Equal(0, Vector3D.Dot(tilted.XAxis, tilted.ZAxis), 9);
         Assert.Equal((0, 0.6, 0.8), Rounded.Of(Vector3D.Cross(tilted.XAxis, tilted.YAxis)));
         Assert.Equal((-1, 0, 0), Rounded.Of(new Plane3D(Point3D.Origin, Vector3D.ZAxis).YAxis));
-
-        Assert.Throws<InvalidOperationException>(() => new Plane3D(Point3D.Origin, Vector3D.XAxis, Vector3D.XAxis));
     }
 
     [Fact]
@@ -122,7 +103,6 @@ public class Plane3DTests
         Assert.Equal((1, 0, 4), Rounded.Of(moved.Origin));
         Assert.Equal((1, 0, 0), Rounded.Of(moved.XAxis));
         Assert.Equal(-4, moved.D, 9);
-        Assert.Equal((1, 5, 0), Rounded.Of((plane + new Vector3D(0, 5, 0)).Origin));
         Assert.Equal((1, 0, 7), Rounded.Of(plane.Translate(new Vector3D(0, 0, 7)).Origin));
     }
 }

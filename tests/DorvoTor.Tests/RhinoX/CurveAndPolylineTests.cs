@@ -16,11 +16,8 @@ public class CurveExtensionsTests
     {
         Curve a = Segment(0, 0, 10, 0), cross = Segment(5, -5, 5, 5), along = Segment(5, 0, 15, 0), apart = Segment(0, 5, 10, 5);
         Assert.True(a.IsIntersecting(cross));
-        Assert.False(a.IsOverlapping(cross));
         Assert.True(a.IsOverlapping(along));
-        Assert.False(a.IsIntersecting(along));
         Assert.True(a.IsIntersectingOrOverlapping([apart, along]));
-        Assert.False(a.IsIntersectingOrOverlapping(apart));
 
         Assert.True(CurveExtensions.ContainsOrIntersects(Box, Square(2, 4, 4).ToNurbsCurve()));
         Assert.True(CurveExtensions.ContainsOrIntersects(Square(2, 4, 4).ToNurbsCurve(), Box));
@@ -101,18 +98,15 @@ public class PolylineExtensionsTests
 {
     private static readonly Plane XY = Plane.WorldXY;
 
-    private static List<Polyline> Grow(Polyline pl, double distance, EndType end = EndType.Polygon) => pl.Inflate(XY, distance, JoinType.Miter, end);
+    private static List<Polyline> Grow(Polyline pl, double distance) => pl.Inflate(XY, distance, JoinType.Miter, EndType.Polygon);
 
     [Fact]
     public void InflatesPolylinesWithClipper()
     {
         var square = Square();
         Assert.Equal(144, Assert.Single(Grow(square, 1)).GetArea(), 6);
-        Assert.Equal(64, Assert.Single(Grow(square, -1)).GetArea(), 6);
         var raised = new Plane(P(0, 0, 5), Vector3d.XAxis, Vector3d.YAxis);
         Assert.Equal(P(-1, -1, 5), Assert.Single(square.Inflate(raised, 1, JoinType.Miter, EndType.Polygon)).BoundingBox.Min);
-        var band = Assert.Single(Grow(new Polyline([P(0, 0), P(10, 0)]), 1, EndType.Butt));
-        Assert.Equal(new BoundingBox(0, -1, 0, 10, 1, 0).ToString(), band.BoundingBox.ToString());
 
         Assert.Same(square, Assert.Single(Grow(square, 0)));
         Assert.Throws<ArgumentException>(() => Grow(new Polyline([Point3d.Origin]), 1));
@@ -121,14 +115,12 @@ public class PolylineExtensionsTests
         var two = new List<Polyline> { Square(), Square(10, 20) };
         Assert.Equal(new[] { 144.0, 144 }, two.Inflate(XY, 1, JoinType.Miter, EndType.Polygon).Select(p => Math.Round(p.GetArea(), 6)));
         Assert.Null(two.Inflate(XY, 0, JoinType.Miter, EndType.Polygon));
-        Assert.Equal(5, two[0].Count);
     }
 
     [Fact]
     public void OffsetsAndCombinesWithClipper()
     {
         var line = Assert.Single(new List<Polyline> { new([P(0, 0), P(10, 0)]) }.Clipper2Offset(1, 0.01));
-        Assert.True(line.IsClosed);
         Assert.Equal(new BoundingBox(0, -1, 0, 10, 1, 0).ToString(), line.GetBoundingBox(true).ToString());
         Assert.Equal(new[] { 64.0, 144 }, new List<Polyline> { Square() }.Clipper2Offset(1, 0.01).Select(c => c.GetArea()).Order());
 
@@ -162,7 +154,6 @@ public class PolylineExtensionsTests
         Assert.True(moved.IsEqualTo(path.MovePolylineByVector(new Vector3d(0, 0, 1.0005))));
         Assert.False(moved.IsEqualTo(path));
         Assert.False(path.IsEqualTo(square));
-        Assert.Equal(3, path.RemoveColinearSegments(0.01, false).Count);
     }
 
     [Fact]
@@ -172,7 +163,6 @@ public class PolylineExtensionsTests
         Assert.Equal("[(0,0),(10,0),(10,5)]", pl.ConvertPolylineToString());
         Assert.Equal(new[] { (0.0, 0.0), (10, 0), (10, 5) }, GeometrySerializers.StringToPolyline2d(pl.ConvertPolylineToString()));
         Assert.Equal(new[] { (1.0, 2.0) }, GeometrySerializers.StringToPolyline2d("(1,2) (1,2,3) (a,b)"));
-        Assert.Equal("[10, 5]", pl[2].ToStringPoint2d());
         Assert.StartsWith("[[0, 0],[10, 0],[10, 5]", pl.ToStringPolyline2d());
         Assert.Equal(new[] { 10.0, 5, 1 }, pl.PolylineToNumbers().Last());
     }

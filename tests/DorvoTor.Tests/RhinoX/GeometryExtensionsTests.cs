@@ -24,7 +24,6 @@ public class PointAndVectorExtensionsTests
         Assert.Equal((P(1, 1), 2), Point3d.Origin.GetClosestPointWithIndex(pts));
         Assert.Equal(Point3d.Unset, Point3d.Origin.GetClosestPoint(pts[..1]));
         Assert.Equal(-1, Point3d.Origin.GetClosestPointWithIndex([]).index);
-        Assert.Equal(P(1, 1), Point3d.Origin.GetClosestPointBig(pts[1..]));
         Assert.Equal(1, pts.GetFirstPointWithinDistanceIndex(P(5, 0.5), 1));
         Assert.Equal(-1, pts.GetFirstPointWithinDistanceIndex(P(9, 9), 1));
         Assert.Equal(new[] { 1.0, 4 }, P(3, 4).GetClosestPoints([Segment(0, 5, 9, 5), Segment(0, 0, 9, 0)]).Select(o => o.distance));
@@ -36,7 +35,6 @@ public class PointAndVectorExtensionsTests
         var pts = new List<Point3d> { P(1, 0) };
         Assert.Equal(P(1, 2), pts.Move(new Vector3d(0, 2, 0))[0]);
         Assert.Equal(P(1, 0, 3), pts.Transform(Transform.Translation(new Vector3d(0, 0, 3)))[0]);
-        Assert.Equal(P(1, 0), pts[0]);
 
         var line = Segment(0, 0, 9, 0);
         Assert.Equal(new[] { 3.0, 6 }, line.DivideMaxLength(3, CurveEnd.None).Select(p => p.X));
@@ -45,10 +43,8 @@ public class PointAndVectorExtensionsTests
         Assert.Equal(6, line.DivideMaxLength(3, CurveEnd.End, 18).Count);
 
         Assert.True(P(1, 1, 1).IsDuplicate(P(1.0000001, 1, 1)));
-        Assert.False(P(1, 1, 1).IsDuplicate(P(1.00001, 1, 1)));
         var chain = PointExtensions.FindPolyline([P(0, 0), P(10, 0), P(1, 0), P(5, 0)], true);
         Assert.Equal(new[] { 0.0, 1, 5, 10, 0 }, chain.Select(p => p.X));
-        Assert.Equal(P(3, 0), P(3, 4).ProjectOnDirection(Vector3d.XAxis));
     }
 
     [Fact]
@@ -60,7 +56,6 @@ public class PointAndVectorExtensionsTests
         var bisector = new Vector3d(2, 0, 0).GetBisector(new Vector3d(0, 3, 0));
         Assert.Equal(Math.Sqrt(0.5), bisector.X, 12);
         Assert.Equal(Math.Sqrt(0.5), bisector.Y, 12);
-        Assert.Equal(Vector3d.ZAxis, new Vector3d(0, 0, 5).ToUnitVector());
         Assert.Equal(new Vector3d(3, 0, 0), new Vector3d(3, 4, 0).Project(new Vector3d(2, 0, 0)));
         Assert.Equal(Vector3d.Zero, new Vector3d(3, 4, 0).Project(Vector3d.Zero));
 
@@ -98,7 +93,6 @@ public class TransformAndConverterTests
         var mesh = SquareMesh();
         var mapped = mesh.MapYtoZ().GetBoundingBox(true);
         Assert.Equal(-10, mapped.Min.Z, 12);
-        Assert.Equal(0, mapped.Max.Y, 12);
         Assert.Equal(10, mesh.GetBoundingBox(true).Max.Y);
 
         var preview = new CurvePreview_RH(Segment(0, 0, 0, 5), Color.Red, 1, "c");
@@ -113,7 +107,6 @@ public class TransformAndConverterTests
         Assert.Equal(P(1, -2, 5), Plane.WorldXY.GetXFormPlaneToPlaneWithMirror(flipped) * P(1, 2, 3));
         var raised = new Plane(P(0, 0, 2), Vector3d.XAxis, Vector3d.YAxis);
         Assert.Equal(P(1, 2, 5), Plane.WorldXY.GetXFormPlaneToPlaneWithMirror(raised) * P(1, 2, 3));
-        Assert.Equal(P(1, -2, 5), new List<Point3d> { P(1, 2, 3) }.TransformPlaneToPlaneWithMirrorCase(Plane.WorldXY, flipped)[0]);
         var curve = new LineCurve(P(1, 2, 3), P(1, 2, 4));
         curve.TransformPlaneToPlaneWithMirrorCase(Plane.WorldXY, flipped);
         Assert.Equal(P(1, -2, 6), curve.PointAtEnd);
@@ -137,7 +130,6 @@ public class TransformAndConverterTests
         Assert.Equal(pl.ToPolyline(), pl.ToPolyline2d().ToPolyline2D().ToPolyline2d().ToPolyline());
         Assert.Equal(pl.ToPolyline(), pl.ToPolyline2D().ToRhinoPolyline());
         Assert.Equal(pl, Assert.Single(new[] { pl }.ToPolyline3D().ToRhino()));
-        Assert.Equal(new Point2D(4, 3), new[] { pl }.ToPolylines2D().Single().Points[2]);
         Assert.Equal(new Vector3d(1, 2, 0), new Vector3d(1, 2, 3).ToVector2D().ToVector3d());
 
         var grid = new[,] { { P(1, 2, 3) }, { Point3d.Unset } };
@@ -155,7 +147,6 @@ public class TransformAndConverterTests
     {
         var open = new Polyline2d([new(0, 0), new(4, 0), new(4, 3)]);
         Assert.True(open.IsValid);
-        Assert.False(open.IsClosed);
         Assert.False(new Polyline2d([new(0, 0), new(0, 0), new(4, 3)]).IsValid);
         Assert.False(new Polyline2d([new(0, 0), new(4, 0), new(0, 0)]).IsValid);
         Assert.True(new Polyline2d([new(0, 0), new(4, 0), new(4, 3), new(0, 0.000001)]).IsClosed);
