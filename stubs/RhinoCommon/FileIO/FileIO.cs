@@ -96,5 +96,5 @@ namespace Rhino.FileIO
         public DracoColorFormat VertexColorFormat;
     }
 
-    public enum DracoColorFormat { RGBA = 1 }
+    public enum DracoColorFormat { ARGB = 0, RGBA = 1 }
 }

@@ -205,15 +205,30 @@ namespace Rhino.Geometry
         internal List<Point3d> Vx = new List<Point3d>();
         internal List<int[]> F = new List<int[]>();
         internal List<Color> Colors = new List<Color>();
+        internal List<Vector3d> N = new List<Vector3d>();
 
         public Mesh() { }
         internal override IEnumerable<Point3d> Pts => Vx;
-        internal override void Xf(Xform xform) { for (int i = 0; i < Vx.Count; i++) Vx[i] = xform * Vx[i]; }
+        internal override void Xf(Xform xform) { for (int i = 0; i < Vx.Count; i++) Vx[i] = xform * Vx[i]; if (N.Count > 0) Normals.ComputeNormals(); }
         public override bool IsValid => F.Count > 0 && F.All(f => f.All(i => i >= 0 && i < Vx.Count));
         public override GeometryBase Duplicate() => DuplicateMesh();
 
         public Collections.MeshVertexList Vertices => new Collections.MeshVertexList(this);
         public Collections.MeshVertexColorList VertexColors => new Collections.MeshVertexColorList(this);
+        public Collections.MeshFaceList Faces => new Collections.MeshFaceList(this);
+        public Collections.MeshVertexNormalList Normals => new Collections.MeshVertexNormalList(this);
+
+        /// <summary>Drops the vertices (with their colours and normals) that no face uses.</summary>
+        public bool Compact()
+        {
+            var used = F.SelectMany(f => f).Distinct().OrderBy(i => i).ToList();
+            var map = used.Select((v, k) => (v, k)).ToDictionary(x => x.v, x => x.k);
+            if (Colors.Count == Vx.Count) Colors = used.Select(i => Colors[i]).ToList();
+            if (N.Count == Vx.Count) N = used.Select(i => N[i]).ToList();
+            Vx = used.Select(i => Vx[i]).ToList();
+            F = F.Select(f => f.Select(i => map[i]).ToArray()).ToList();
+            return true;
+        }
 
         /// <summary>One mesh per brep face.</summary>
         public static Mesh[] CreateFromBrep(Brep brep, MeshingParameters meshingParameters) => brep.F.Select(f => f.ToMesh()).ToArray();
@@ -227,7 +242,7 @@ namespace Rhino.Geometry
             if (colors) Colors.AddRange(other.Colors); else Colors.Clear();
         }
 
-        public Mesh DuplicateMesh() => new Mesh { Vx = new List<Point3d>(Vx), F = F.Select(f => (int[])f.Clone()).ToList(), Colors = new List<Color>(Colors) };
+        public Mesh DuplicateMesh() => new Mesh { Vx = new List<Point3d>(Vx), F = F.Select(f => (int[])f.Clone()).ToList(), Colors = new List<Color>(Colors), N = new List<Vector3d>(N) };
 
         /// <summary>Groups faces that share vertices.</summary>
         public Mesh[] SplitDisjointPieces()
@@ -280,6 +295,34 @@ namespace Rhino.Geometry.Collections
         public int Count => _mesh.Vx.Count;
         public Point3f this[int index] { get { var p = _mesh.Vx[index]; return new Point3f((float)p.X, (float)p.Y, (float)p.Z); } }
         public bool SetVertex(int index, Point3d vertex) { _mesh.Vx[index] = vertex; return true; }
+        public int Add(double x, double y, double z) { _mesh.Vx.Add(new Point3d(x, y, z)); return _mesh.Vx.Count - 1; }
+    }
+
+    public class MeshFaceList
+    {
+        readonly Mesh _mesh;
+        internal MeshFaceList(Mesh mesh) { _mesh = mesh; }
+        public int AddFace(int vertex1, int vertex2, int vertex3) { _mesh.F.Add(new[] { vertex1, vertex2, vertex3 }); return _mesh.F.Count - 1; }
+    }
+
+    public class MeshVertexNormalList
+    {
+        readonly Mesh _mesh;
+        internal MeshVertexNormalList(Mesh mesh) { _mesh = mesh; }
+
+        /// <summary>Each vertex normal is the unitized sum of the normals of the faces around it.</summary>
+        public bool ComputeNormals()
+        {
+            var v = _mesh.Vx;
+            var n = v.Select(_ => Vector3d.Zero).ToList();
+            foreach (var f in _mesh.F)
+            {
+                var faceNormal = Vector3d.Cross(v[f[1]] - v[f[0]], v[f[f.Length - 1]] - v[f[0]]);
+                foreach (var i in f) n[i] += faceNormal;
+            }
+            _mesh.N = n.Select(x => { x.Unitize(); return x; }).ToList();
+            return true;
+        }
     }
 
     public class MeshVertexColorList

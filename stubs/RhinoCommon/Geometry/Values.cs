@@ -13,6 +13,9 @@ namespace Rhino.Geometry
         internal static Interval Unset => new Interval(RhinoMath.UnsetValue, RhinoMath.UnsetValue);
         internal bool IsValid => RhinoMath.IsValidDouble(T0) && RhinoMath.IsValidDouble(T1);
         internal double At(double s) => T0 + s * Length;
+        public bool IsIncreasing => IsValid && T0 < T1;
+        public bool IsDecreasing => IsValid && T0 > T1;
+        public void Swap() => (T0, T1) = (T1, T0);
     }
 
     public struct Line
@@ -237,14 +240,20 @@ namespace Rhino.Geometry
             X = new Interval(ua, ub); Y = new Interval(va, vb);
         }
 
+        public Rectangle3d(Plane plane, Interval width, Interval height) { Plane = plane; X = width; Y = height; }
+
         public Plane Plane { get; set; }
         internal Interval X { get; set; }
         internal Interval Y { get; set; }
         public static Rectangle3d Unset => new Rectangle3d { Plane = Plane.Unset, X = Interval.Unset, Y = Interval.Unset };
         public bool IsValid => Plane.IsValid && X.IsValid && Y.IsValid;
+        public double Width => Math.Abs(X.Length);
+        public double Height => Math.Abs(Y.Length);
 
-        public NurbsCurve ToNurbsCurve() => new NurbsCurve(new[] {
-            Plane.PointAt(X.T0, Y.T0), Plane.PointAt(X.T1, Y.T0), Plane.PointAt(X.T1, Y.T1), Plane.PointAt(X.T0, Y.T1), Plane.PointAt(X.T0, Y.T0) });
+        /// <summary>0 = (x0, y0), 1 = (x1, y0), 2 = (x1, y1), 3 = (x0, y1).</summary>
+        public Point3d Corner(int index) => Plane.PointAt(index == 1 || index == 2 ? X.T1 : X.T0, index < 2 ? Y.T0 : Y.T1);
+
+        public NurbsCurve ToNurbsCurve() => new NurbsCurve(new[] { 0, 1, 2, 3, 0 }.Select(Corner));
     }
 
     public struct Circle

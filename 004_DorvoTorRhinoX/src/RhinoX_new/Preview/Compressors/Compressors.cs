@@ -9,7 +9,7 @@ public static class Compressors {
         var dracoOptions = new DracoCompressionOptions {
             CompressionLevel = 10,
             IncludeVertexColors = true,
-            VertexColorFormat = DracoColorFormat.RGBA_FLOAT,
+            VertexColorFormat = DracoColorFormat.RGBA,
             IncludeNormals = true
         };
 

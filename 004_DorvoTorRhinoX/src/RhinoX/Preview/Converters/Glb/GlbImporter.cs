@@ -1,5 +1,6 @@
 using Rhino;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 using SharpGLTF.Schema2;
 
 namespace DorvoTor.RhinoX.Preview.Converters.Glb;
@@ -52,7 +53,7 @@ public class GlbImporter
     /// <returns>A list of Rhino meshes representing the processed node.</returns>
     private static List<Mesh> ProcessNode(Node node, Transform transform)
     {
-        var currentTransform = node.LocalTransform.Matrix.ToRhinoTransform() * transform;
+        var currentTransform = transform * node.LocalTransform.Matrix.ToRhinoTransform();
         var meshes = new List<Mesh>();
 
         if (node.Mesh != null)

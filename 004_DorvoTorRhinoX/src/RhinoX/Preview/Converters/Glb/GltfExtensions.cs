@@ -1,6 +1,7 @@
 using SharpGLTF.Schema2;
 using System.Numerics;
 using Rhino.Geometry;
+using Mesh = Rhino.Geometry.Mesh;
 
 namespace DorvoTor.RhinoX.Preview.Converters.Glb
 {
@@ -12,8 +13,9 @@ namespace DorvoTor.RhinoX.Preview.Converters.Glb
         // This method converts a System.Numerics.Matrix4x4 to a Rhino.Geometry.Transform
         public static Transform ToRhinoTransform(this System.Numerics.Matrix4x4 matrix)
         {
-            // Create a new transformation
+            // Create a new transformation (System.Numerics multiplies row vectors, Rhino column vectors)
             var transform = Transform.Identity;
+            matrix = System.Numerics.Matrix4x4.Transpose(matrix);
 
             // Set the matrix values
             transform.M00 = matrix.M11;
