@@ -267,7 +267,8 @@ namespace DorvoTor.Geometry.Primitives
                 CellHeight = CellHeight,
                 CellWidth = CellWidth,
                 Points = (Point3D[,])Points.Clone(),
-                CellsMap = (bool[,])CellsMap.Clone()
+                CellsMap = (bool[,])CellsMap.Clone(),
+                PointsMap = (bool[,]?)PointsMap?.Clone()
             };
         }
     }

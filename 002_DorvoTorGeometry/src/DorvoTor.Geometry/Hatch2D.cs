@@ -55,7 +55,7 @@ namespace DorvoTor.Geometry.Primitives
 
         public Hatch2D DeepCopy()
         {
-            return new Hatch2D(Outer.DeepCopy(), Inner.Select(o => o.DeepCopy()), Elevation);
+            return new Hatch2D(Outer.DeepCopy(), Inner.Select(o => o.DeepCopy()).ToList(), Elevation);
         }
     }
 }

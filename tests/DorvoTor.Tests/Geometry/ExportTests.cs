@@ -74,8 +74,12 @@ public class GeometriesExportTests
     }
 
     [Fact]
-    public void CopiedHatchExportsMoveApart()
+    public void CopiedExportsMoveAndChangeApart()
     {
+        var point = new Point3DExport(new Point3DPreview(Point3D.Origin, Dot));
+        point.DeepCopy().SetAttribute("Owner", "copy");
+        Assert.False(point.Atts.ContainsKey("Owner"));
+
         var export = new Hatch2DExport(new Hatch2DPreview(Square(), Floor));
         var copy = export.DeepCopy();
         copy.H2.Transform(Move(10, 0));

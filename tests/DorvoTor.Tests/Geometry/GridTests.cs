@@ -68,6 +68,7 @@ public class GridTests
         var copy = grid.DeepCopy();
         Assert.Equal(new Point3D(3, 2, 0), copy.Points[1, 1]);
         Assert.Equal(grid.CellsMap, copy.CellsMap);
+        Assert.Equal(grid.PointsMap, copy.PointsMap);
         Assert.Equal((2.0, 1.0), (copy.CellWidth, copy.CellHeight));
         copy.Points[0, 0] = new Point3D(9, 9, 9);
         copy.CellsMap[0, 0] = false;

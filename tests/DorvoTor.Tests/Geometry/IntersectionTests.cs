@@ -112,6 +112,9 @@ public class IntersectorTests
         Assert.Equal(new Point2D(2, 0), inside.OverlapA.Start);
         Assert.Equal(new Point2D(4, 0), inside.OverlapA.End);
 
+        var backwards = a.Overlap(new Line2D(12, 0.05, 4, 0.05), 0.1, 0.1);
+        Assert.Equal((new Point2D(4, 0), new Point2D(10, 0)), (backwards.OverlapA.Start, backwards.OverlapA.End));
+
         Assert.False(a.Overlap(new Line2D(0, 1, 10, 1), 1e-6, 1e-6).IsOverlapping);
         Assert.False(a.Overlap(new Line2D(11, 0, 15, 0), 1e-6, 1e-6).IsOverlapping);
         Assert.False(a.Overlap(new Line2D(10, 0, 15, 0), 1e-6, 1e-6).IsOverlapping);

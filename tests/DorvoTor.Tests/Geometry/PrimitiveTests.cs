@@ -79,6 +79,10 @@ public class Hatch2DTests
         Assert.Equal((10, 0), Rounded.Of(hatch.Outer.Start));
         Assert.Equal((12, 2), Rounded.Of(hatch.Inner.First().Start));
         Assert.Equal((12, 2), Rounded.Of(hatch.Inner.First().Start));
+
+        var copy = hatch.DeepCopy();
+        copy.Inner.First().Transform(Matrix3D.CreateTranslation(new Vector2D(1, 0)));
+        Assert.Equal((13, 2), Rounded.Of(copy.Inner.First().Start));
     }
 }
 

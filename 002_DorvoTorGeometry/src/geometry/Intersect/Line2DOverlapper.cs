@@ -297,7 +297,7 @@ internal class Line2DOverlapper
         {
             fromPoint = lineB.End;
             toPoint = lineA.End;
-            fromOverlapLineType = OverlapLineType.LineA;
+            fromOverlapLineType = OverlapLineType.LineB;
             toOverlapLineType = OverlapLineType.LineA;
         }
         else

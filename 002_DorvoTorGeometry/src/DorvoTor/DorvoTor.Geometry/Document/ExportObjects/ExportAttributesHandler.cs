@@ -95,7 +95,7 @@ public abstract class ExportAttributesHandler : IObjectAttributes
     /// <param name="attributes">attributes handler - handling with key-pair attributes</param>
     protected ExportAttributesHandler(IObjectAttributes attributes)
     {
-        this.Atts = attributes is not null ? attributes.Atts :  null;
+        this.Atts = attributes?.Atts is not null ? new(attributes.Atts) :  null;
     }
 
     
