@@ -30,7 +30,8 @@ namespace Rhino.DocObjects.Tables
         /// <summary>Adds the layer unless one of that name already sits under the same parent; returns its index or -1.</summary>
         public int Add(Layer layer)
         {
-            if (string.IsNullOrEmpty(layer.Name) || Find(layer.ParentLayerId, layer.Name, -1) >= 0) return -1;
+            if (string.IsNullOrEmpty(layer.Name)) layer.Name = Enumerable.Range(1, int.MaxValue).Select(i => $"Layer {i:00}").First(n => FindName(n) == null);
+            if (Find(layer.ParentLayerId, layer.Name, -1) >= 0) return -1;
             layer.Index = _layers.Count;
             if (layer.Id == Guid.Empty) layer.Id = Guid.NewGuid();
             layer.Table = this;

@@ -105,6 +105,16 @@ public class PreviewComponentTests : IDisposable
     }
 
     [Fact]
+    public void ConduitsFedTheSameTableFilterItApart()
+    {
+        var table = new PreviewGeometryTable_RH();
+        table.Preview.Points.Add(new PointPreview_RH(Point3d.Origin, Color.Red, "h.p"));
+        Make<Conduit_GH>().Solve(("GeometryMainContainer", table), ("Hide Elements Names", new object[] { "h.p" }));
+        Make<Conduit_GH>().Solve(("GeometryMainContainer", table));
+        Assert.Single(Canvas.Redraw());
+    }
+
+    [Fact]
     public void ZoomsTheActiveViewToTheGeometryWhenTriggered()
     {
         var viewport = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport;

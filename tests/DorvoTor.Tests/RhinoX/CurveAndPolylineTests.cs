@@ -129,7 +129,7 @@ public class PolylineExtensionsTests
         Assert.Null(new Polyline([P(0, 0), P(1, 0)]).IntersectionClipper(Square()));
 
         Assert.Equal(150, Assert.Single(new[] { Square(), Square(10, 5) }.CreateBooleanUnionClipper2()).GetArea(), 6);
-        Assert.Equal(50, Assert.Single(Square().CreateBooleanDifferenceClipper2([Square(10, 5)], FillRule.NonZero)).GetArea(), 6);
+        Assert.Equal(50, Assert.Single(Square().CreateBooleanDifferenceClipper2([Square(10, 5)])).GetArea(), 6);
     }
 
     [Fact]

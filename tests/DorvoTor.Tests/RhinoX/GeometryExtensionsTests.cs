@@ -156,6 +156,16 @@ public class TransformAndConverterTests
     }
 }
 
+public class MeshExtensionsTests
+{
+    [Fact]
+    public void PopulatesAPlateWithAGridOfPoints()
+    {
+        var points = SquareMesh().PopulateSquareGridPoints(5).Distinct().OrderBy(p => p.X).ThenBy(p => p.Y);
+        Assert.Equal(from x in new[] { 0, 5, 10 } from y in new[] { 0, 5, 10 } select P(x, y), points);
+    }
+}
+
 public class ReprojectionTests
 {
     private static readonly ReprojectionDelegate Twice = (x, y) => (2 * x, 2 * y);

@@ -93,6 +93,7 @@ public class PreviewContainerTests
         pc.Texts.Add(new TextPreview_RH("A", Plane.WorldXY, Color.Red, 1, "label"));
         pc.Texts.Add(pc.Texts[0].DeepCopy());
         pc.TextDots.Add(new TextDotPreview_RH("B", P(0, 0), Color.Red, "tag"));
+        pc.Hatches.Add(new HatchPreview_RH(Square(), Fill("plot")));
 
         pc.Transform(Move(5));
 
@@ -104,6 +105,7 @@ public class PreviewContainerTests
         Assert.Equal(P(5, 0), pc.Lines[0].Line.From);
         Assert.Equal(P(5, 0), pc.Curves[0].Curve.PointAtStart);
         Assert.Equal(5, pc.Hatches[0].GetBoundingBox().Min.X);
+        Assert.Equal(5, pc.Hatches[1].Hatch.GetBoundingBox(true).Min.X);
         Assert.Equal(5, pc.GradientHatches[0].Hatch.GetBoundingBox(true).Min.X);
         Assert.Equal(5, pc.Meshes[0].Mesh.GetBoundingBox(true).Min.X);
         Assert.Equal(P(6, 2, 3), pc.Points[0].Location);

@@ -120,6 +120,29 @@ public class RhinoDocumentTests
         Assert.Null(Doc.Layers.FindName($"{_tag}grid r:0 c:1"));
     }
 
+    [Fact]
+    public void BakesWhatThePreviewsDraw()
+    {
+        var dots = new PreviewContainer_RH();
+        dots.TextDots.Add(new TextDotPreview_RH("A", P(0, 0), Color.Purple, _tag + "dot"));
+        new PreviewGeometryTable_RH(new(), [new InstancedPreviewContainer_RH(dots, [Transform.Identity])]).Unpack().PutToRhino();
+        Assert.Equal(Color.Purple.ToArgb(), Assert.Single(On("dot")).Attributes.ObjectColor.ToArgb());
+
+        PreviewBase_RH[] reprojected = [new CurvePreview_RH(Segment(1, 0, 2, 0), Color.Red, 1, "c"),
+            new LinePreview_RH(new Line(P(1, 0), P(2, 0)), Color.Red, 1, "l"), new PolylinePreview_RH(new Polyline([P(1, 0), P(2, 0)]), Stroke("p"))];
+        foreach (var preview in reprojected)
+        {
+            preview.Reproject(Point3d.Origin, P(100, 0), (x, y) => (2 * x, 2 * y));
+            preview.PutToRhino(_tag + "reprojected");
+        }
+        Assert.Equal(new[] { 4.0, 4, 4 }, On("reprojected").Select(o => o.Geometry.GetBoundingBox(true).Max.X));
+
+        var unnamed = new PreviewContainer_RH();
+        unnamed.Points.Add(new PointPreview_RH(P(0, 0, 1), Color.Red, null));
+        unnamed.PutToRhino();
+        Assert.Matches(@"^Layer \d\d+$", Doc.Layers.FindIndex(Doc.Objects.Last().Attributes.LayerIndex).Name);
+    }
+
     private static PreviewContainer_RH Exportable()
     {
         var pc = new PreviewContainer_RH();

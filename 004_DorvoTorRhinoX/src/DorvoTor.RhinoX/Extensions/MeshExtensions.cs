@@ -24,7 +24,7 @@ namespace DorvoTor.RhinoX.Extensions
 
                 List<Point3d> squareGridPts = new List<Point3d>();
                 var boundingBox = subMesh.GetBoundingBox(true);
-                boundingBox.PopulateSquareGrid(distanceBetweenPts, true);
+                squareGridPts = boundingBox.PopulateSquareGrid(distanceBetweenPts, true);
 
                 var pts = subMesh.PullPointsToMesh(squareGridPts);
                 completePts.AddRange(pts);

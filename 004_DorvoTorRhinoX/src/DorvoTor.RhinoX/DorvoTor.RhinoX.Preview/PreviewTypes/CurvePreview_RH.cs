@@ -46,6 +46,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             var reprojectedCurve = this.Curve.Reproject(reprojectionDelegate);
             reprojectedCurve.Transform(back);
             this.Curve = reprojectedCurve;
+            this.Geometry = reprojectedCurve;
         }
     }
 }

@@ -49,6 +49,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             var projectedLine = new Line(startPoint_reprojected, endPoint_reprojected);
             projectedLine.Transform(back);
             this.Line = projectedLine;
+            this.Geometry = projectedLine.ToNurbsCurve();
         }
     }
 }

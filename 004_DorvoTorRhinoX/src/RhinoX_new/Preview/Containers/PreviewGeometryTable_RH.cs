@@ -15,7 +15,7 @@ public class PreviewGeometryTable_RH {
     }
 
     public PreviewContainer_RH Unpack() {
-        var container = new PreviewContainer_RH().Concat(Preview);
+        var container = Preview.DeepCopy();
         foreach (var instPreview in InstancedPreviews) {
             container.Add(instPreview.Unpack());
         }

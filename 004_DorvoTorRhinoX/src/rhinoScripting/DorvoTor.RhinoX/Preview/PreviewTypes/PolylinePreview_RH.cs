@@ -39,6 +39,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             Polyline.Transform(transforms.Item1);
             Polyline = new Polyline(this.Polyline.Select(o => o.Reproject(reprojectionDelegate)));
             Polyline.Transform(transforms.Item2);
+            Geometry = Polyline.ToNurbsCurve();
         }
     }
 }

@@ -14,7 +14,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
 {
     public abstract class PreviewBase_RH : IRhinoDisplayable, IRhinoBakeable, IYToZMappable<PreviewBase_RH>
     {
-        public GeometryBase Geometry { get; private set; }
+        public GeometryBase Geometry { get; protected set; }
         public string Name { get; }
         public Color Color { get; }
         public bool IsVisible { get; set; } = true;

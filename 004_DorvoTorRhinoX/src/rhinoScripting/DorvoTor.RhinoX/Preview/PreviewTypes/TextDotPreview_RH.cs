@@ -53,7 +53,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
 
         public TextDotPreview_RH DeepCopy()
         {
-            return new TextDotPreview_RH((TextDot)TextDot.Duplicate(), TextColor, FillColor, BorderColor, Name);
+            return new TextDotPreview_RH((TextDot)TextDot.Duplicate(), Color, Name) { TextColor = TextColor, FillColor = FillColor, BorderColor = BorderColor };
         }
 
         public override void Preview(DrawEventArgs e)

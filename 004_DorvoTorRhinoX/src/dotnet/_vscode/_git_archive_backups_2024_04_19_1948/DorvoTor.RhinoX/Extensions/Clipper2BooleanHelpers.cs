@@ -35,6 +35,6 @@ public static class Clipper2BooleanHelpers
     public static IEnumerable<PolylineCurve> CreateBooleanUnionClipper2(this IEnumerable<PolylineCurve> polylines) =>
         polylines.Select(polyline => polyline.ToPolyline()).CreateBooleanUnionClipper2().Select(polyline => polyline.ToPolylineCurve());
     
-    public static IEnumerable<Polyline> CreateBooleanDifferenceClipper2(this Polyline polyline, IEnumerable<Polyline> clips,  FillRule fillRule = FillRule.Negative, int tolerance = 2) =>
+    public static IEnumerable<Polyline> CreateBooleanDifferenceClipper2(this Polyline polyline, IEnumerable<Polyline> clips,  FillRule fillRule = FillRule.NonZero, int tolerance = 2) =>
         polyline.ToPolyline2D().MakeCounterClockwise().BooleanDifference(clips.Select(a => a.ToPolyline2D().MakeClosed().MakeCounterClockwise()), fillRule, tolerance).Select(b => b.ToRhinoPolyline());
 }

@@ -556,7 +556,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
         Texts.ForEach(o => { o.Geometry.Transform(xform); if (o.TextEntity != o.Geometry) o.TextEntity.Transform(xform); o.TopViewTextEntity?.Transform(xform); });
         Breps.ForEach(o => o.Geometry.Transform(xform));
         TextDots.ForEach(o => { o.Geometry.Transform(xform); if (o.TextDot != o.Geometry) o.TextDot.Transform(xform); });
-        Hatches.ForEach(o => o.Geometry.Transform(xform));
+        Hatches.ForEach(o => { o.Geometry.Transform(xform); if (o.Hatch != o.Geometry) o.Hatch.Transform(xform); });
         GradientHatches.ForEach(o => o.Geometry.Transform(xform));
         Meshes.ForEach(o => o.Geometry.Transform(xform));
         Extrusions.ForEach(o => o.Transform(xform));
