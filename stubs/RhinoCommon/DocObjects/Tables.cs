@@ -27,7 +27,7 @@ namespace Rhino.DocObjects.Tables
         readonly List<Layer> _layers = new List<Layer>();
         internal LayerTable() { }
 
-        /// <summary>Adds the layer unless one of that name already sits under the same parent; returns its index or -1.</summary>
+        /// <summary>Adds the layer (an unnamed one gets the first free name "Layer NN") unless one of that name already sits under the same parent; returns its index or -1.</summary>
         public int Add(Layer layer)
         {
             if (string.IsNullOrEmpty(layer.Name)) layer.Name = Enumerable.Range(1, int.MaxValue).Select(i => $"Layer {i:00}").First(n => FindName(n) == null);
