@@ -221,13 +221,22 @@ namespace Rhino.Geometry
         /// <summary>Drops the vertices (with their colours and normals) that no face uses.</summary>
         public bool Compact()
         {
-            var used = F.SelectMany(f => f).Distinct().OrderBy(i => i).ToList();
-            var map = used.Select((v, k) => (v, k)).ToDictionary(x => x.v, x => x.k);
-            if (Colors.Count == Vx.Count) Colors = used.Select(i => Colors[i]).ToList();
-            if (N.Count == Vx.Count) N = used.Select(i => N[i]).ToList();
-            Vx = used.Select(i => Vx[i]).ToList();
-            F = F.Select(f => f.Select(i => map[i]).ToArray()).ToList();
+            var compacted = OfFaces(F);
+            (Vx, F, Colors, N) = (compacted.Vx, compacted.F, compacted.Colors, compacted.N);
             return true;
+        }
+
+        /// <summary>A mesh of the given faces and only the vertices (with their colours and normals) that they use.</summary>
+        Mesh OfFaces(IEnumerable<int[]> faces)
+        {
+            var used = faces.SelectMany(f => f).Distinct().OrderBy(i => i).ToList();
+            var map = used.Select((v, k) => (v, k)).ToDictionary(x => x.v, x => x.k);
+            return new Mesh
+            {
+                Vx = used.Select(i => Vx[i]).ToList(), F = faces.Select(f => f.Select(i => map[i]).ToArray()).ToList(),
+                Colors = Colors.Count == Vx.Count ? used.Select(i => Colors[i]).ToList() : new List<Color>(),
+                N = N.Count == Vx.Count ? used.Select(i => N[i]).ToList() : new List<Vector3d>()
+            };
         }
 
         /// <summary>One mesh per brep face.</summary>
@@ -250,16 +259,7 @@ namespace Rhino.Geometry
             var root = Enumerable.Range(0, Vx.Count).ToArray();
             int Find(int i) => root[i] == i ? i : root[i] = Find(root[i]);
             foreach (var f in F) foreach (var i in f) root[Find(i)] = Find(f[0]);
-            return F.GroupBy(f => Find(f[0])).Select(g =>
-            {
-                var used = g.SelectMany(f => f).Distinct().OrderBy(i => i).ToList();
-                var map = used.Select((v, k) => (v, k)).ToDictionary(x => x.v, x => x.k);
-                return new Mesh
-                {
-                    Vx = used.Select(i => Vx[i]).ToList(), F = g.Select(f => f.Select(i => map[i]).ToArray()).ToList(),
-                    Colors = Colors.Count == Vx.Count ? used.Select(i => Colors[i]).ToList() : new List<Color>()
-                };
-            }).ToArray();
+            return F.GroupBy(f => Find(f[0])).Select(OfFaces).ToArray();
         }
 
         /// <summary>The closest point on the mesh's faces to each point.</summary>
