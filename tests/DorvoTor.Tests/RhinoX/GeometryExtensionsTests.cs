@@ -101,6 +101,29 @@ public class TransformAndConverterTests
     }
 
     [Fact]
+    public void MapsWhatPreviewsDrawYToZWithTheirGeometry()
+    {
+        var line = new LinePreview_RH(new Line(P(0, 1), P(2, 1)), Color.Red, 1, "l");
+        var polyline = new PolylinePreview_RH(new Polyline([P(0, 1), P(2, 1)]), Stroke("p"));
+        var hatch = new HatchPreview_RH(Square(2, 0, 1), Fill("h"));
+        var text = new TextPreview_RH("A", new Plane(P(1, 1), Vector3d.XAxis, Vector3d.YAxis), Color.Red, 1, "t");
+        var dot = new TextDotPreview_RH("B", P(1, 1), Color.Red, "d");
+        var copy = text.DeepCopy();
+        PreviewBase_RH[] previews = [line, polyline, hatch, text, dot, copy];
+        static Point3d Centre(BoundingBox box) => box.Min + (box.Max - box.Min) / 2;
+        double[] Gaps() => [line.Line.From.DistanceTo(line.GetBoundingBox().Min), polyline.Polyline[0].DistanceTo(polyline.GetBoundingBox().Min),
+            Centre(hatch.Hatch.GetBoundingBox(true)).DistanceTo(Centre(hatch.GetBoundingBox())), text.TextEntity.Plane.Origin.DistanceTo(Centre(text.GetBoundingBox())),
+            text.TopViewTextEntity.Plane.Origin.DistanceTo(Centre(text.GetBoundingBox())), Centre(dot.TextDot.GetBoundingBox(true)).DistanceTo(Centre(dot.GetBoundingBox())),
+            copy.TextEntity.Plane.Origin.DistanceTo(text.TextEntity.Plane.Origin)];
+
+        Assert.Equal(-1, line.MapYToZ().GetBoundingBox().Min.Z, 12);
+        Array.ForEach(previews[1..], o => o.MapYToZ());
+        Assert.All(Gaps(), gap => Assert.Equal(0, gap, 9));
+        Array.ForEach(previews, o => o.MapBackYToZ());
+        Assert.All(Gaps(), gap => Assert.Equal(0, gap, 9));
+    }
+
+    [Fact]
     public void MovesBetweenPlanesMirroringOppositeNormals()
     {
         var flipped = new Plane(P(0, 0, 2), Vector3d.XAxis, -Vector3d.YAxis);

@@ -76,6 +76,8 @@ public class IntervalAndRectangleTests
         Assert.Equal(new[] { (32.0, 64.0) }, Minus(23, 64, 14, 32));
         Assert.Equal(new[] { (23.0, 32.0) }, Minus(23, 64, 72, 32));
         Assert.Equal(new[] { (64.0, 34.0), (29.0, 23.0) }, Minus(64, 23, 29, 34));
+        Assert.Equal(new[] { (0.0, 10.0) }, Minus(0, 10, 20, 30));
+        Assert.Equal(new[] { (20.0, 30.0) }, Minus(20, 30, 0, 10));
 
         var intervals = new List<Interval> { new(5, 1), new(2, 3) };
         intervals.MakeAscending();

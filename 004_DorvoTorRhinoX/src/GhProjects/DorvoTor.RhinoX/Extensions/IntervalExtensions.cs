@@ -17,7 +17,11 @@ namespace DorvoTor.RhinoX.Extensions
 
             List<Interval> result = new List<Interval>();
 
-            if (i1.Min < i2.Min && i1.Max > i2.Max) // (23, 64) - (29, 34) = (23, 29) (34, 64)
+            if (i2.Max < i1.Min || i2.Min > i1.Max) // (23, 64) - (70, 80) = (23, 64)
+            {
+                result.Add(i1);
+            }
+            else if (i1.Min < i2.Min && i1.Max > i2.Max) // (23, 64) - (29, 34) = (23, 29) (34, 64)
             {
                 result.Add(new Interval(i1.Min, i2.Min));
                 result.Add(new Interval(i2.Max, i1.Max));
