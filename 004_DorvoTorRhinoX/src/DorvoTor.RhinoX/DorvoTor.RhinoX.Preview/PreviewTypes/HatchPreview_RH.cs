@@ -40,6 +40,12 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             return new HatchPreview_RH((Hatch)this.Hatch.Duplicate(), this.Color, this.BoundaryColor, this.Name);
         }
 
+        internal override void Transform(Transform xform)
+        {
+            base.Transform(xform);
+            if (Hatch != Geometry) Hatch.Transform(xform);
+        }
+
         public override void Preview(DrawEventArgs e)
         {
             e.Display.DrawHatch(this.Hatch, this.Color, this.BoundaryColor);

@@ -34,6 +34,14 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             return new LinePreview_RH(new Line(Line.From, Line.To), Color, Thickness, Name);
         }
 
+        internal override void Transform(Transform xform)
+        {
+            base.Transform(xform);
+            var line = Line;
+            line.Transform(xform);
+            Line = line;
+        }
+
         public override void Preview(DrawEventArgs e)
         {
             e.Display.DrawLine(Line, Color, Thickness);

@@ -28,6 +28,12 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             return new PolylinePreview_RH(Polyline.Duplicate(), Stroke);
         }
 
+        internal override void Transform(Transform xform)
+        {
+            base.Transform(xform);
+            Polyline.Transform(xform);
+        }
+
         public override void Preview(DrawEventArgs e)
         {
             e.Display.DrawPolyline(Polyline, Color, WidthRhinoPreview);

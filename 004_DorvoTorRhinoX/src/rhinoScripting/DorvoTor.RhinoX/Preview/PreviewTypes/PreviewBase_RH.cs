@@ -40,17 +40,10 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             return this;
         }
 
-        private void Transform(Transform xform)
+        /// <summary>Moves the Geometry; a preview that draws something other than its Geometry moves that too.</summary>
+        internal virtual void Transform(Transform xform)
         {
             Geometry.Transform(xform);
-            switch (this)
-            {
-                case LinePreview_RH o: var line = o.Line; line.Transform(xform); o.Line = line; break;
-                case PolylinePreview_RH o: o.Polyline.Transform(xform); break;
-                case TextPreview_RH o: if (o.TextEntity != o.Geometry) o.TextEntity.Transform(xform); o.TopViewTextEntity?.Transform(xform); break;
-                case TextDotPreview_RH o: if (o.TextDot != o.Geometry) o.TextDot.Transform(xform); break;
-                case HatchPreview_RH o: if (o.Hatch != o.Geometry) o.Hatch.Transform(xform); break;
-            }
         }
 
         public abstract void Preview(DrawEventArgs e);

@@ -56,6 +56,12 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             return new TextDotPreview_RH((TextDot)TextDot.Duplicate(), Color, Name) { TextColor = TextColor, FillColor = FillColor, BorderColor = BorderColor };
         }
 
+        internal override void Transform(Transform xform)
+        {
+            base.Transform(xform);
+            if (TextDot != Geometry) TextDot.Transform(xform);
+        }
+
         public override void Preview(DrawEventArgs e)
         {
             e.Display.DrawDot(TextDot, FillColor, TextColor, BorderColor);

@@ -70,6 +70,13 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             return new TextPreview_RH((TextEntity)TextEntity.Duplicate(), (TextEntity)TopViewTextEntity.Duplicate(), Color, Name);
         }
 
+        internal override void Transform(Transform xform)
+        {
+            base.Transform(xform);
+            if (TextEntity != Geometry) TextEntity.Transform(xform);
+            TopViewTextEntity?.Transform(xform);
+        }
+
         public override void Preview(DrawEventArgs e)
         {
             if (e.Display.Viewport.Name == "Top")

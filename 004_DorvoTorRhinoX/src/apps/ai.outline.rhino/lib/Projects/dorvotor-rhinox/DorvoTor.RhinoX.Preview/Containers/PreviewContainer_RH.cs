@@ -551,12 +551,12 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
     {
         Planes.ForEach(o => { var plane = o.Plane; plane.Transform(xform); o.Plane = plane; });
         Curves.ForEach(o => o.Geometry.Transform(xform));
-        Polylines.ForEach(o => { o.Geometry.Transform(xform); o.Polyline.Transform(xform); });
-        Lines.ForEach(o => { o.Geometry.Transform(xform); var line = o.Line; line.Transform(xform); o.Line = line; });
-        Texts.ForEach(o => { o.Geometry.Transform(xform); if (o.TextEntity != o.Geometry) o.TextEntity.Transform(xform); o.TopViewTextEntity?.Transform(xform); });
+        Polylines.ForEach(o => o.Transform(xform));
+        Lines.ForEach(o => o.Transform(xform));
+        Texts.ForEach(o => o.Transform(xform));
         Breps.ForEach(o => o.Geometry.Transform(xform));
-        TextDots.ForEach(o => { o.Geometry.Transform(xform); if (o.TextDot != o.Geometry) o.TextDot.Transform(xform); });
-        Hatches.ForEach(o => { o.Geometry.Transform(xform); if (o.Hatch != o.Geometry) o.Hatch.Transform(xform); });
+        TextDots.ForEach(o => o.Transform(xform));
+        Hatches.ForEach(o => o.Transform(xform));
         GradientHatches.ForEach(o => o.Geometry.Transform(xform));
         Meshes.ForEach(o => o.Geometry.Transform(xform));
         Extrusions.ForEach(o => o.Transform(xform));
