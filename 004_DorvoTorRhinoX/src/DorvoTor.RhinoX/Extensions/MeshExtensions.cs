@@ -22,9 +22,8 @@ namespace DorvoTor.RhinoX.Extensions
             {
                 if (subMesh is null) { continue; }
 
-                List<Point3d> squareGridPts = new List<Point3d>();
                 var boundingBox = subMesh.GetBoundingBox(true);
-                squareGridPts = boundingBox.PopulateSquareGrid(distanceBetweenPts, true);
+                List<Point3d> squareGridPts = boundingBox.PopulateSquareGrid(distanceBetweenPts, true);
 
                 var pts = subMesh.PullPointsToMesh(squareGridPts);
                 completePts.AddRange(pts);
