@@ -82,6 +82,36 @@ public class DynamicComponentTests
         Assert.Equal(new object[] { true, false }, parts.Output(parts.Params.Output.FindIndex(p => p.Name == "Bools")));
     }
 
+    // An ordinary class: camelCase constructor parameters, properties without setters, an array, a curve subtype and
+    // an enum whose values are not its positions.
+    [Fact]
+    public void OrdinaryClassIsBuiltThroughItsConstructor()
+    {
+        var polyline = new PolylineCurve(new[] { new Point3d(0, 0, 0), new Point3d(1, 0, 0) });
+        var constructor = Canvas.Create<PlainConstructor_GH>();
+        Assert.Contains("Right = 4,", constructor.Params.Input.Single(p => p.Name == "Side").Description);
+
+        constructor.Solve(("Integers", new object[] { 1, 2 }), ("Polyline", polyline), ("Side", 4));
+        var built = Assert.IsType<Plain>(constructor.Output(0).Single());
+        Assert.Equal(new[] { 1, 2 }, built.Integers);
+        Assert.Same(polyline, built.Polyline);
+        Assert.Equal(Side.Right, built.Side);
+    }
+
+    public enum Side { Left = 1, Right = 4 }
+
+    public class Plain(int[] integers, PolylineCurve polyline, Side side)
+    {
+        public int[] Integers { get; } = integers;
+        public PolylineCurve Polyline { get; } = polyline;
+        public Side Side { get; } = side;
+    }
+
+    public class PlainConstructor_GH : ObjectConstructor_GH<Plain>
+    {
+        protected override Guid GetComponentGuid() => new Guid("6E0D3F56-2B8A-4C61-9C1E-5B7A0E3D9F21");
+    }
+
     [Fact]
     public void NothingIsSolvedWhileARequiredInputHasNoData()
     {

@@ -84,7 +84,7 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
                 {
                     var value = arrayOfValues[i];
                     description += "\n";
-                    description += $"    {value} = {i},";
+                    description += $"    {value} = {value:D},";
                 }
                 description += "\n";
                 description += "}";

@@ -58,9 +58,11 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
         {
             var type = typeof(T);
             var properties = type.GetProperties(BindingFlags.Public | BindingFlags.Instance);
+            // Without a parameterless constructor, properties are also set through the constructor's parameters
+            var constructorParams = type.GetConstructor(Type.EmptyTypes) == null ? type.GetConstructors().SelectMany(c => c.GetParameters()).ToList() : new List<ParameterInfo>();
             foreach (var property in properties)
             {
-                if (property.CanWrite) // We can only set properties with a setter
+                if (property.CanWrite || constructorParams.Any(p => string.Equals(p.Name, property.Name, StringComparison.OrdinalIgnoreCase))) // We can only set properties with a setter or a constructor parameter
                 {
                     var param = DynamicComponentHelpers.CreateGH_Param(property);
                     if (param != null)
@@ -144,8 +146,8 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
 
 
 
-            // Input index is the same as the parameter index in pManager
-            int inputIndex = Params.Input.FindIndex(p => p.Name == paramName);
+            // Input index is the same as the parameter index in pManager; constructor parameters may be camelCase
+            int inputIndex = Params.Input.FindIndex(p => string.Equals(p.Name, paramName, StringComparison.OrdinalIgnoreCase));
 
             // Use dynamic invocation to call the correct generic GetData method
             object value = null;
@@ -166,14 +168,14 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
         private static object GetDataList(Grasshopper.Kernel.IGH_DataAccess DA, Type type, int inputIndex)
         {
             // Determine the inner type of the collection
-            Type itemType = type.GetGenericArguments()[0];
+            Type itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
 
             // Create a List<T> instance dynamically, where T is the element type of the array/list
             var collectionListType = typeof(List<>).MakeGenericType(itemType);
             object value = Activator.CreateInstance(collectionListType);
 
             DA.GetDataList(inputIndex, (dynamic)value);
-            return value;
+            return type.IsArray ? ((dynamic)value).ToArray() : value;
         }
 
 
@@ -233,7 +235,8 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
                 }
             }
 
-            return value;
+            // Typed data (a curve, a surface...) comes in its goo; the value inside is what is set
+            return value is IGH_Goo goo ? goo.ScriptVariable() : value;
         }
         private object GetIntData(Grasshopper.Kernel.IGH_DataAccess DA, int inputIndex)
         {
