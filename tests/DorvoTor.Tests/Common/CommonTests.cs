@@ -62,7 +62,7 @@ public class MathsTests
     {
         Assert.Equal(200, Rounder.RoundToHighestOrder(123));
         Assert.Equal(-200, Rounder.RoundToHighestOrder(-123));
-        Assert.Equal(10, Rounder.RoundToHighestOrder(3));
+        Assert.Equal(4, Rounder.RoundToHighestOrder(3.2));
         Assert.Equal(0, Rounder.RoundToHighestOrder(0));
     }
 

@@ -224,14 +224,14 @@ namespace DorvoTor.Collections
 
             if (trimToDomain)
             {
-                if (mapped < fromTarget)
+                if (mapped < Math.Min(fromTarget, toTarget))
                 {
-                    mapped = fromTarget;
+                    mapped = Math.Min(fromTarget, toTarget);
                 }
 
-                if (mapped > toTarget)
+                if (mapped > Math.Max(fromTarget, toTarget))
                 {
-                    mapped = toTarget;
+                    mapped = Math.Max(fromTarget, toTarget);
                 }
             }
 

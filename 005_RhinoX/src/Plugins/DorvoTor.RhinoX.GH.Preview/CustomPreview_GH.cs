@@ -21,7 +21,7 @@ public abstract class CustomPreview_GH : GH_Component
 	{
 		if (e.Type == GH_ObjectEventType.Enabled || e.Type == GH_ObjectEventType.Preview)
 		{
-			Conduit.Enabled = !Hidden;
+			Conduit.Enabled = !Hidden && !Locked;
 		}
 	}
 

@@ -87,7 +87,7 @@ public static class Loggers
     )
     {
         string filePath = GetFilePathAtEnvironmentDirectory(
-            fileName: fileName,
+            fileName: $"{fileName}.{extension}",
             folderName: folderName,
             addDateTime: addDateTime
         );

@@ -12,13 +12,6 @@ public static class Rounder
         double abs = Math.Abs(number);
         double power = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(abs))));
 
-
-        // Handle the special case where the residual equals 1
-        if (power == 1)
-        {
-            return number > 0 ? 10 : -10;
-        }
-
         // Round the number
         double rounded = Math.Ceiling(abs / power);
 

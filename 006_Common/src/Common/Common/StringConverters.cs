@@ -67,7 +67,7 @@ public static class StringConverters
 
         for (int i = 0; i < splitString.Length; i++)
         {
-            splitString[i] = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(splitString[i].ToLowerInvariant());
+            splitString[i] = CultureInfo.InvariantCulture.TextInfo.ToTitleCase(splitString[i].ToLowerInvariant());
         }
 
         return string.Join(string.Empty, splitString);
@@ -105,7 +105,7 @@ public static class StringConverters
             return input;
         }
 
-        return char.ToLower(input[0]) + input.Substring(1);
+        return char.ToLowerInvariant(input[0]) + input.Substring(1);
     }
 
     public static string GetStringBeforePeriod(string input)
