@@ -93,8 +93,8 @@ namespace DorvoTor.Geometry.Primitives
         public BoundingBox GetBoundingBox()
         {
             var bbox = Polyline.GetBoundingBox();
-            var tBbox = bbox.Transform(Transformation);
-            return new BoundingBox(tBbox.Min, tBbox.Max + Vector3D.ZAxis * Height);
+            var solidBbox = new BoundingBox(bbox.Min, bbox.Max + Vector3D.ZAxis * Height);
+            return solidBbox.Transform(Transformation);
         }
 
         public Extrusion DeepCopy()

@@ -19,7 +19,7 @@ namespace DorvoTor.Geometry.Preview
 
         public ExtrusionPreview DeepCopy()
         {
-            return new ExtrusionPreview(Extrusion.DeepCopy(), Material);
+            return new ExtrusionPreview(Extrusion.DeepCopy(), Material) { Atts = new Dictionary<string, object>(Atts) };
         }
     }
 }

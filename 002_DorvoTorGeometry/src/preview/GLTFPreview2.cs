@@ -17,7 +17,7 @@ namespace DorvoTor.Geometry.Preview
 
         public GLTFPreview DeepCopy()
         {
-            return new GLTFPreview(GlbBase64, Material);
+            return new GLTFPreview(GlbBase64, Material) { Atts = new Dictionary<string, object>(Atts) };
         }
     }
 }

@@ -19,7 +19,7 @@ namespace DorvoTor.Geometry.Preview
 
         public Hatch2DPreview DeepCopy()
         {
-            return new Hatch2DPreview(Hatch2D.DeepCopy(), Material);
+            return new Hatch2DPreview(Hatch2D.DeepCopy(), Material) { Atts = new Dictionary<string, object>(Atts) };
         }
     }
 }

@@ -19,7 +19,7 @@ namespace DorvoTor.Geometry.Preview
 
         public MeshPreview DeepCopy()
         {
-            return new MeshPreview(Mesh.DeepCopy(), Material);
+            return new MeshPreview(Mesh.DeepCopy(), Material) { Atts = new Dictionary<string, object>(Atts) };
         }
     }
 }

@@ -19,7 +19,7 @@ namespace DorvoTor.Geometry.Preview
 
         public PlanePreview DeepCopy()
         {
-            return new PlanePreview(Plane, Name, Atts);
+            return new PlanePreview(Plane, Name, Atts is null ? null : new Dictionary<string, object>(Atts));
         }
     }
 }

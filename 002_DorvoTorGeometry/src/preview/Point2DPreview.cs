@@ -25,7 +25,7 @@ namespace DorvoTor.Geometry.Preview
 
         public Point2DPreview DeepCopy()
         {
-            return new Point2DPreview(Point2D, Material);
+            return new Point2DPreview(Point2D, Material, new Dictionary<string, object>(Atts));
         }
     }
 }

@@ -24,7 +24,7 @@ namespace DorvoTor.Geometry.Preview
 
         public Point3DPreview DeepCopy()
         {
-            return new Point3DPreview(Point3D, Material);
+            return new Point3DPreview(Point3D, Material, new Dictionary<string, object>(Atts));
         }
     }
 }

@@ -34,7 +34,7 @@ namespace DorvoTor.Geometry.Preview
 
         public Polyline2DPreview DeepCopy()
         {
-            return new Polyline2DPreview(Polyline2D.DeepCopy(), Material);
+            return new Polyline2DPreview(Polyline2D.DeepCopy(), Material, new Dictionary<string, object>(Atts));
         }
     }
 }

@@ -25,7 +25,7 @@ namespace DorvoTor.Geometry.Preview
 
         public Polyline3DPreview DeepCopy()
         {
-            return new Polyline3DPreview(Polyline3D.DeepCopy(), Material);
+            return new Polyline3DPreview(Polyline3D.DeepCopy(), Material) { Atts = new Dictionary<string, object>(Atts) };
         }
     }
 }

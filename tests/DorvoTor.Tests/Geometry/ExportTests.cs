@@ -74,6 +74,19 @@ public class GeometriesExportTests
     }
 
     [Fact]
+    public void CopiedPreviewsKeepTheirAttributesApart()
+    {
+        var plane = new PlanePreview(Plane3D.WorldXY, "base", new() { ["Owner"] = "me" });
+        var line = new Polyline2DPreview(Square().Outer, Wall, new() { ["Owner"] = "me" });
+        var mesh = new MeshPreview(Mesh.CreateCube(1), Floor) { Atts = { ["Owner"] = "me" } };
+
+        plane.DeepCopy().Atts["Owner"] = "copy";
+        Assert.Equal("me", plane.Atts["Owner"]);
+        Assert.Equal("me", line.DeepCopy().Atts["Owner"]);
+        Assert.Equal("me", mesh.DeepCopy().Atts["Owner"]);
+    }
+
+    [Fact]
     public void CopiedExportsMoveAndChangeApart()
     {
         var point = new Point3DExport(new Point3DPreview(Point3D.Origin, Dot));

@@ -35,6 +35,10 @@ public class ExtrusionAndMeshTests
         copy.Transform(Matrix3D.CreateTranslation(new Vector3D(0, 0, 5)));
         Assert.Equal((10, 0, 5), Rounded.Of(copy.GetPolyline3D().Points[0]));
         Assert.Equal((10, 0, 0), Rounded.Of(ext.GetPolyline3D().Points[0]));
+
+        var tilted = Block(true).Transform(Matrix3D.CreateRotationX(Math.PI / 2)).GetBoundingBox();
+        Assert.Equal((10, -3, 0), Rounded.Of(tilted.Min));
+        Assert.Equal((12, 0, 1), Rounded.Of(tilted.Max));
     }
 
     [Fact]
@@ -49,6 +53,20 @@ public class ExtrusionAndMeshTests
 
         Assert.False(Mesh.ValidateIndices([0, 1]));
         Assert.Throws<ArgumentException>(() => new Mesh([], []).GetBoundingBox());
+    }
+}
+
+public class PointEqualityTests
+{
+    [Fact]
+    public void PointsWithinTheToleranceAreOneKey()
+    {
+        Assert.Single(new HashSet<Point2D> { new(1, 1), new(1.0005, 1) });
+
+        var a = new Point3D(1, 1, 1);
+        var b = new Point3D(1.0005, 1, 1);
+        Assert.True(((object)a).Equals(b));
+        Assert.Single(new HashSet<Point3D> { a, b });
     }
 }
 

@@ -40,6 +40,7 @@ public class CoordinatesConverterTests
     {
         var expected = new[] { new[] { 0.0, 0 }, new[] { 10.0, 0 }, new[] { 10.0, 5.5 } };
         Assert.Equal(expected, CoordinatesConverter.FromWKTToListOfDoubles("POLYGON((0 0, 10 0, 10 5.5))"));
+        Assert.Equal(expected, CoordinatesConverter.FromWKTToListOfDoubles("POLYGON ((0 0, 10 0, 10 5.5))"));
         Assert.Equal(3.048, CoordinatesConverter.ConvertFromImperialToMetricLength(10), 5);
         Assert.Equal(0.092903, CoordinatesConverter.ConvertFromImperialToMetricArea(1), 5);
     }

@@ -115,7 +115,8 @@ namespace DorvoTor.Geometry.Primitives
 
         public override readonly int GetHashCode()
         {
-            return X.GetHashCode() ^ Y.GetHashCode();
+            // Points equal within the tolerance must hash alike, and no rounding of the coordinates keeps every such pair together.
+            return 0;
         }
 
         public Point3D ToPoint3D()

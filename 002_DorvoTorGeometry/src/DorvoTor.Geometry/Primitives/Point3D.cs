@@ -120,12 +120,13 @@ namespace DorvoTor.Geometry.Primitives
 
         public override readonly bool Equals(object obj)
         {
-            return obj is Point3D && this == (Point3D)obj;
+            return obj is Point3D other && Equals(other);
         }
 
         public override readonly int GetHashCode()
         {
-            return X.GetHashCode() ^ Y.GetHashCode() ^ Z.GetHashCode();
+            // Points equal within the tolerance must hash alike, and no rounding of the coordinates keeps every such pair together.
+            return 0;
         }
 
         public readonly BoundingBox GetBoundingBox()

@@ -65,5 +65,5 @@ public class NameBasedTable<T> : IDictionary<string, T>
         => ((ICollection<KeyValuePair<string, T>>)_table).CopyTo(array, arrayIndex);
 
     public bool Remove(KeyValuePair<string, T> item)
-        => _table.Remove(item.Key);
+        => ((ICollection<KeyValuePair<string, T>>)_table).Remove(item);
 }

@@ -82,7 +82,7 @@ public static class CoordinatesConverter
     public static List<double[]> FromWKTToListOfDoubles(string wktGeometry)
     {
         var doubles = new List<double[]>();
-        var pointsAsText = wktGeometry.Replace("POLYGON((", "").Replace("))", "").Split(",");
+        var pointsAsText = wktGeometry.Replace("POLYGON", "").Replace("((", "").Replace("))", "").Split(",");
 
         for (int j = 0; j < pointsAsText.Length; j++)
         {
