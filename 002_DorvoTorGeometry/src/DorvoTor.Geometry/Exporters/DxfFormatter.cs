@@ -11,6 +11,7 @@ public record DxfPolyline(Primitives.Polyline3D Polyline3D, Colour Color, double
 
 public static class DxfFormatter
 {
+    [ThreadStatic]
     private static double _shortestSegmentLengthForSplines;
 
     public static List<DxfPolyline> Run(DxfDocument? loaded, double shortestSegmentLengthForSplines = 1)
@@ -143,7 +144,8 @@ public static class DxfFormatter
 
     private static Preview.Materials.Colour GetColor(EntityObject entity)
     {
-        return new Preview.Materials.Colour(entity.Color.R, entity.Color.G, entity.Color.B, 255);
+        var color = entity.Color.IsByLayer ? entity.Layer.Color : entity.Color;
+        return new Preview.Materials.Colour(color.R, color.G, color.B, 255);
     }
 
     private static float GetLineweigth(Lineweight lineweight)
@@ -199,7 +201,7 @@ public static class DxfFormatter
 
     private static double GetArcLength(Arc? arc)
     {
-        var angle = Math.Abs(arc.StartAngle - arc.EndAngle);
+        var angle = (arc.EndAngle - arc.StartAngle + 360) % 360;
         return (2 * Math.PI * arc.Radius * angle / 360);
     }
 

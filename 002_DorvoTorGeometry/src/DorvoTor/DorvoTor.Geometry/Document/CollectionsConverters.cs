@@ -42,6 +42,13 @@ public static class CollectionsConverters
     private static PreviewContainer ToPreviewContainer(Geometries_Export geo, MaterialTable materials)
     {
         var pc = new PreviewContainer();
+        foreach (var plane in geo.Planes)
+        {
+            var atts = new Dictionary<string, object>(plane.Atts);
+            atts.Remove("Name", out var name);
+            pc.Planes.Add(new PlanePreview(plane.Plane, (string) name, atts));
+        }
+
         foreach (var pt in geo.Points3D)
         {
             var material = pt.FindPointMaterial(materials);
@@ -106,6 +113,15 @@ public static class CollectionsConverters
             if (material is not null)
             {
                 pc.Meshes.Add(new MeshPreview(mesh.Mesh, material));
+            }
+        }
+
+        foreach (var gltf in geo.GLTFs)
+        {
+            var material = materials.FindFillMaterial(gltf);
+            if (material is not null)
+            {
+                pc.MeshGLTFs.Add(new GLTFPreview(gltf.GlbBase64, material));
             }
         }
         
@@ -182,7 +198,7 @@ public static class CollectionsConverters
 
         foreach (var preview in pc.Planes)
         {
-            geo.Planes.Add(new PlaneExport(preview.Plane, preview));
+            geo.Planes.Add(new PlaneExport(preview.Plane, preview.Name, preview));
         }
         
         foreach (var preview in pc.Points3D)

@@ -127,7 +127,7 @@ namespace DorvoTor.Geometry.Printers
             var toDraw = texts.OrderBy(o => o.Material.DrawingOrder);
             foreach (var t in toDraw)
             {
-                var font = new Font(VectSharp.FontFamily.ResolveFontFamily(VectSharp.FontFamily.StandardFontFamilies.Helvetica), t.Text3D.Height * scaleFactor * canvasSize);
+                var font = new Font(VectSharp.FontFamily.ResolveFontFamily(VectSharp.FontFamily.StandardFontFamilies.Helvetica), t.Text3D.Height * scaleFactor);
                 var formattedText = new FormattedText(t.Text3D.Text, font);
                 var pos = GetCenterPosition(t.Text3D, font);
                 g.FillText(pos, new FormattedText[] { formattedText }, new SolidColourBrush(ToColourVectSharp(t.Material.TextColor)));
