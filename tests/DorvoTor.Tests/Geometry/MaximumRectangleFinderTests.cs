@@ -64,5 +64,28 @@ public class MaximumRectangleFinderTests
         Assert.True(MaximumRectangleFinderHelpers.IsIntersecting(new MaximumRectangleFinderResult(-1, -1, 5, 5), outer, out inside, out covering));
         Assert.True(covering);
         Assert.False(MaximumRectangleFinderHelpers.IsIntersecting(new MaximumRectangleFinderResult(4, 0, 6, 4), outer, out _, out _));
+        Assert.Empty(MaximumRectangleFinderHelpers.ReturnOnlySeparateRectangles([]));
+    }
+
+    [Fact]
+    public void FindsTheBiggestRectangleInZoneWithSideParts()
+    {
+        // rows 1 to 3 are full, so no rectangle starts within a start distance of zero
+        var below = new bool[4, 4];
+        for (var i = 1; i < 4; i++)
+            for (var j = 0; j < 4; j++)
+                below[i, j] = true;
+        var search = Task.Run(() => MaximumRectangleFinder.FindBiggestRectangleInZoneWithSideParts(below, 0, 3).ToArray());
+        Assert.True(search.Wait(TimeSpan.FromSeconds(10)), "the search did not end");
+        Assert.Equal(new[] { (1, 0, 3, 3) }, search.Result.Select(Corners));
+
+        // columns 0 and 1 are full, columns 2 and 3 only in the last three rows
+        var narrowAndTall = new bool[7, 4];
+        for (var i = 0; i < 7; i++)
+            for (var j = 0; j < 4; j++)
+                narrowAndTall[i, j] = j < 2 || i >= 4;
+        Assert.Equal(new[] { (4, 0, 6, 3) }, MaximumRectangleFinder.FindBiggestRectangleInZoneWithSideParts(narrowAndTall, 7, 7, 2, 3).Select(Corners));
+
+        Assert.Empty(MaximumRectangleFinder.FindBiggestRectangleInZoneWithSideParts(new bool[3, 3], 0, 3, minSidePartDepth: 0));
     }
 }

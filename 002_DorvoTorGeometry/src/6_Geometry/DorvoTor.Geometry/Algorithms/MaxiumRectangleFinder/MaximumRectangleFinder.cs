@@ -257,9 +257,10 @@ public static class MaximumRectangleFinder
             {
                 return new List<MaximumRectangleFinderResult>() { FindBiggestRectangle(matrix,maxDepth, minDepth, minWidth)} ;
             }
-            return new List<MaximumRectangleFinderResult>() { FindBiggestRectangleInZone(matrix, maxStartDistance, maxDepth, minDepth, minWidth) } ;
+            var biggestRect = FindBiggestRectangleInZone(matrix, maxStartDistance, maxDepth, minDepth, minWidth);
+            return biggestRect == null ? new List<MaximumRectangleFinderResult>() : new List<MaximumRectangleFinderResult>() { biggestRect } ;
         }
-        var rectangles = FindBiggestRectangles(matrix, maxDepth);
+        var rectangles = FindBiggestRectangles(matrix, maxDepth, minDepth, minWidth);
         if(rectangles == null || rectangles.Count == 0)
         {
             return new List<MaximumRectangleFinderResult>();
@@ -269,7 +270,7 @@ public static class MaximumRectangleFinder
         var i = 1;
         while (maxStartDistance < matrix.GetRowsCount())
         {
-            maxStartDistance *= i;
+            maxStartDistance = Math.Max(maxStartDistance * i, i - 1);
             biggestInZone = orderedByAreaAndDistance
             .FirstOrDefault(rectangle => rectangle.FromRow <= maxStartDistance) as MaximumRectangleFinderResult;
             if(biggestInZone != null)

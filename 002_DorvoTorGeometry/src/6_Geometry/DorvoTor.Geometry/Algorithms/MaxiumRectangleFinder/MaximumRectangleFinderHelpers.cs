@@ -5,6 +5,8 @@ public static class MaximumRectangleFinderHelpers
     public static IEnumerable<MaximumRectangleFinderResult> ReturnOnlySeparateRectangles(IEnumerable<MaximumRectangleFinderResult> rectangles)
     {
         var possibleRectanglesOrdered = rectangles.OrderByDescending(r => r.Area).ToList();
+        if (possibleRectanglesOrdered.Count == 0)
+            return possibleRectanglesOrdered;
         var resultList = new List<MaximumRectangleFinderResult> { possibleRectanglesOrdered.First() };
         possibleRectanglesOrdered.RemoveAt(0);
 
