@@ -237,7 +237,7 @@ namespace DorvoTor.Geometry.Primitives
 
         public readonly (double, double) AsSlopeInterceptForm(double tolerance)
         {
-            var m = GetSlope();
+            var m = GetSlope(tolerance);
             var b = Start.Y - m * Start.X;
             return (m, b);
         }

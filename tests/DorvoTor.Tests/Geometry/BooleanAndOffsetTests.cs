@@ -45,6 +45,7 @@ public class Polyline2DOffsetsTests
         Assert.Equal(20, band.MakeClosed().GetArea(), 6);
 
         var both = new[] { Square(), P(20, 0, 22, 0, 22, 2, 20, 2, 20, 0) }.Inflate(1, JoinType.Miter, EndType.Polygon).ToArray();
+        Assert.All(both, p => Assert.True(p.IsClosed));
         Assert.Equal(new[] { 16.0, 144.0 }, both.Select(p => Math.Round(p.MakeClosed().GetArea(), 6)).OrderBy(a => a));
     }
 }

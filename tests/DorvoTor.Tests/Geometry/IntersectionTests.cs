@@ -93,6 +93,7 @@ public class IntersectorTests
         Assert.Equal(3, three.Intersect().Length);
         Assert.Equal(new[] { new Point2D(5, 5) }, P(0, 0, 10, 10, 10, 0, 0, 10).SelfIntersect());
         Assert.Empty(zigzag.SelfIntersect());
+        Assert.Empty(Square().SelfIntersect());
     }
 
     [Fact]
@@ -118,6 +119,9 @@ public class IntersectorTests
         Assert.False(a.Overlap(new Line2D(0, 1, 10, 1), 1e-6, 1e-6).IsOverlapping);
         Assert.False(a.Overlap(new Line2D(11, 0, 15, 0), 1e-6, 1e-6).IsOverlapping);
         Assert.False(a.Overlap(new Line2D(10, 0, 15, 0), 1e-6, 1e-6).IsOverlapping);
+        Assert.False(a.Overlap(new Line2D(-5, 0, 0.05, 0), 0.1, 0.1).IsOverlapping);
+        Assert.False(a.Overlap(new Line2D(0.05, 0, -5, 0), 0.1, 0.1).IsOverlapping);
+        Assert.False(a.Overlap(new Line2D(15, 0, 9.95, 0), 0.1, 0.1).IsOverlapping);
         Assert.False(a.Overlap_GetInterval(new Line2D(0, 0, 10, 10), 1e-6, 1e-6).Item1.IsValid());
     }
 

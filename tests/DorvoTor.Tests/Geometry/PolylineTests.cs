@@ -24,6 +24,7 @@ public class Polyline2DTests
         Assert.Equal(new Point2D(5, 10), Square().PointAtDistance(25));
         Assert.False(L().PointAtDistance(50).IsValid);
         Assert.Equal(Square().Points, Square().DivideByCount(4));
+        Assert.Equal(new Point2D(3.1, 0), P(0, 0, 3.1, 0).DivideByCount(3)[3]);
         Assert.True(Square().Contains(new Point2D(5, 5)));
         Assert.False(Square().Contains(new Point2D(15, 5)));
     }

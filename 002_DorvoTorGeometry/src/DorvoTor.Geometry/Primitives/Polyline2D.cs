@@ -182,7 +182,7 @@ namespace DorvoTor.Geometry.Primitives
             Point2D[] points = new Point2D[pointsCount];
             for (int i = 0 ; i < pointsCount ; i++)
             {
-                points[i] = PointAtDistance(dividingInterval * i);
+                points[i] = PointAtDistance(Math.Min(dividingInterval * i, polylineLength));
             }
             return points;
         }
@@ -663,7 +663,7 @@ namespace DorvoTor.Geometry.Primitives
         /// <returns></returns>
         public Polyline2D MakeCounterClockwise()
         {
-            if (CalculateOrientation() != PolylineOrientation.CounterClockwise)
+            if (CalculateOrientation() == PolylineOrientation.Clockwise)
             {
                 Points.Reverse();
             }
@@ -676,7 +676,7 @@ namespace DorvoTor.Geometry.Primitives
         /// <returns></returns>
         public Polyline2D MakeClockwise()
         {
-            if (CalculateOrientation() != PolylineOrientation.Clockwise)
+            if (CalculateOrientation() == PolylineOrientation.CounterClockwise)
             {
                 Points.Reverse();
             }

@@ -261,6 +261,12 @@ internal class Line2DOverlapper
         {
             fromPoint = lineA.Start;
             toPoint = lineB.Start;
+
+            if(fromPoint.IsDuplicate(toPoint, tolerance))
+            {
+                return (Point2D.Invalid, Point2D.Invalid, OverlapLineType.None, OverlapLineType.None);
+            }
+
             fromOverlapLineType = OverlapLineType.LineA;
             toOverlapLineType = OverlapLineType.LineB;
         }
@@ -275,6 +281,12 @@ internal class Line2DOverlapper
         {
             fromPoint = lineA.Start;
             toPoint = lineB.End;
+
+            if(fromPoint.IsDuplicate(toPoint, tolerance))
+            {
+                return (Point2D.Invalid, Point2D.Invalid, OverlapLineType.None, OverlapLineType.None);
+            }
+
             fromOverlapLineType = OverlapLineType.LineA;
             toOverlapLineType = OverlapLineType.LineB;
         }
@@ -297,6 +309,12 @@ internal class Line2DOverlapper
         {
             fromPoint = lineB.End;
             toPoint = lineA.End;
+
+            if(fromPoint.IsDuplicate(toPoint, tolerance))
+            {
+                return (Point2D.Invalid, Point2D.Invalid, OverlapLineType.None, OverlapLineType.None);
+            }
+
             fromOverlapLineType = OverlapLineType.LineB;
             toOverlapLineType = OverlapLineType.LineA;
         }

@@ -73,6 +73,7 @@ public static class Polyline2DOffsets
             mitterLimit,
             precision);
 
-        return offset?.Select(o => o.ToPolyline2D());
+        var isClosed = polylines.All(o => o.IsClosed);
+        return offset?.Select(o => isClosed ? o.ToPolyline2D().MakeClosed() : o.ToPolyline2D());
     }
 }

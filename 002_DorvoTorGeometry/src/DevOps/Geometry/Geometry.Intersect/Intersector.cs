@@ -126,7 +126,7 @@ public static partial class Intersector
         {
             var seg = segs[i];
             var box = boxes[i];
-            for (int j = i + 2; j < segs.Length; j++)
+            for (int j = i + 2; j < (i == 0 && polylines2D.IsClosed ? segs.Length - 1 : segs.Length); j++)
             {
                 var otherSeg = segs[j];
                 var otherBox = boxes[j];

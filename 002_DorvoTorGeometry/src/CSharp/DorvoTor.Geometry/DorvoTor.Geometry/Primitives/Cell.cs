@@ -24,7 +24,7 @@ namespace DorvoTor.Geometry.Primitives
             IsValid = false;
             int gridRowsCount = grid.Points.GetRowsCount();
             int gridColumnsCount = grid.Points.GetColumnsCount();
-            if (x >= gridRowsCount || y >= gridColumnsCount)
+            if (x >= Math.Max(gridRowsCount - 1, 1) || y >= Math.Max(gridColumnsCount - 1, 1))
             {
                 throw new System.ArgumentOutOfRangeException("This cell does not exist");
             }
