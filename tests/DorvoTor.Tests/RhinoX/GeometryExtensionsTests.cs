@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Globalization;
 using DorvoTor.Geometry.Converters;
 using DorvoTor.Geometry.Mathematics;
 using DorvoTor.Geometry.Primitives;
@@ -6,6 +7,7 @@ using DorvoTor.RhinoX.Converters;
 using DorvoTor.RhinoX.Extensions;
 using DorvoTor.RhinoX.Preview.PreviewTypes;
 using DorvoTor.RhinoX.Primitives;
+using DorvoTor.RhinoX.Serializers;
 using Rhino.Geometry;
 using Xunit;
 using static DorvoTor.Tests.RhinoX.Samples;
@@ -43,6 +45,7 @@ public class PointAndVectorExtensionsTests
         Assert.Equal(6, line.DivideMaxLength(3, CurveEnd.End, 18).Count);
 
         Assert.True(P(1, 1, 1).IsDuplicate(P(1.0000001, 1, 1)));
+        Assert.False(P(100000, 1, 1).IsDuplicate(P(100000.001, 1, 1)));
         var chain = PointExtensions.FindPolyline([P(0, 0), P(10, 0), P(1, 0), P(5, 0)], true);
         Assert.Equal(new[] { 0.0, 1, 5, 10, 0 }, chain.Select(p => p.X));
     }
@@ -64,7 +67,8 @@ public class PointAndVectorExtensionsTests
         Assert.Equal(-1, line.Perpendicular(0.5, Vector3dExtensions.PerpVectorSide.Outside, Plane.WorldXY).Y, 12);
         var clockwise = Square().ToPolylineCurve();
         clockwise.Reverse();
-        Assert.Equal(1, clockwise.GetClosedCurvePerpendicularVector(0.5, Vector3dExtensions.PerpVectorSide.Inside).Y, 12);
+        Assert.Equal(1, clockwise.GetClosedCurvePerpendicularVector(0.5, Vector3dExtensions.PerpVectorSide.Inside).X, 12);
+        Assert.Equal(P(0, 10), clockwise.Point(1));
         Assert.Equal(Vector3d.Unset, line.GetClosedCurvePerpendicularVector(0.5, Vector3dExtensions.PerpVectorSide.Inside));
     }
 }
@@ -121,6 +125,22 @@ public class TransformAndConverterTests
         Assert.All(Gaps(), gap => Assert.Equal(0, gap, 9));
         Array.ForEach(previews, o => o.MapBackYToZ());
         Assert.All(Gaps(), gap => Assert.Equal(0, gap, 9));
+    }
+
+    [Fact]
+    public void ReadsBackThePolylineTextItWrites()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            var text = new Polyline([P(0.5, 0), P(10, 2.25)]).ToStringPolyline2d();
+            Assert.Equal(new[] { (0.5, 0.0), (10, 2.25) }, GeometrySerializers.StringToPolyline2d(text));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -59,7 +59,7 @@ namespace DorvoTor.RhinoX.Extensions
             return (x1 == x2 && y1 == y2 && z1 == z2);
         }
 
-        public static float Round6(this double d) => (float)Math.Round(d, 6);
+        public static double Round6(this double d) => Math.Round(d, 6);
 
         public static double Round(this double d, int decimals) => Math.Round(d, decimals);
 

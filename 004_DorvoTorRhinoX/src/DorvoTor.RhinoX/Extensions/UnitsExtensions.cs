@@ -21,7 +21,8 @@ namespace DorvoTor.RhinoX.Extensions
             km,
             m2,
             m3,
-            percentage
+            percentage,
+            dm
         }
 
         public static Dictionary<Unit, string> unitsFormatted = new Dictionary<Unit, string>()
@@ -34,6 +35,7 @@ namespace DorvoTor.RhinoX.Extensions
         {  Unit.m2, "m²"},
         {  Unit.m3, "m³"},
         {  Unit.percentage, "%"},
+        {  Unit.dm, "dm"},
     };
 
         public static Dictionary<Unit, double> unitsToSImultiplier = new Dictionary<Unit, double>()
@@ -47,6 +49,7 @@ namespace DorvoTor.RhinoX.Extensions
         {  Unit.m2, 1},
         {  Unit.m3, 1},  
         {  Unit.percentage, 1},
+        {  Unit.dm, 0.1},
     };
 
         /// <summary>
@@ -75,6 +78,11 @@ namespace DorvoTor.RhinoX.Extensions
         /// <returns></returns>
         public static Unit ConvertFromRhinoUnitSystemToUnits(UnitSystem rhinoUnitType)
         {
+            // Unit follows UnitSystem's numbering up to Kilometers; the units after it, Decimeters among them, do not
+            if (rhinoUnitType == UnitSystem.Decimeters)
+                return Unit.dm;
+            if (rhinoUnitType > UnitSystem.Kilometers)
+                throw new NotSupportedException($"Model unit system {rhinoUnitType} has no Unit");
             return (Unit)rhinoUnitType;
         }
 
@@ -170,7 +178,8 @@ namespace DorvoTor.RhinoX.Extensions
         /// <returns></returns>
         public static double LenghtMetricUnitsToCm(double lenghValue)
         {
-            return RoundTo2Decimals(LenghtMetricUnitsToM(lenghValue) * 100);
+            // the meters of a length a hundred times as long are its centimeters, so the rounding falls on centimeters
+            return RoundTo2Decimals(LenghtMetricUnitsToM(lenghValue * 100));
         }
 
         /// <summary>

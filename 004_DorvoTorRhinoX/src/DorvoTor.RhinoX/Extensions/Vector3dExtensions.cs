@@ -45,7 +45,8 @@ public static class Vector3dExtensions
         }
         else if (orientation == CurveOrientation.Clockwise)
         {
-            c.Reverse();
+            // inside a clockwise curve is on the other side of its tangent
+            side = side == PerpVectorSide.Inside ? PerpVectorSide.Outside : PerpVectorSide.Inside;
         }
 
         var v = c.TangentAt(t);
