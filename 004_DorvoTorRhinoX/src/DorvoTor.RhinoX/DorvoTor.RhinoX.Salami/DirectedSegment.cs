@@ -51,8 +51,8 @@ namespace DorvoTor.RhinoX.Salami
 
         public override int GetHashCode()
         {
-            var combo = new Point3d[] { StartPoint, EndPoint };
-            return combo.GetHashCode();
+            // Equals compares the end points within a tolerance, which no hash of their coordinates can follow
+            return 0;
         }
 
         public double GetStartX()
@@ -79,7 +79,7 @@ namespace DorvoTor.RhinoX.Salami
 
         public double AreaUnder()
         {
-            return Math.Abs((StartPoint.X - EndPoint.X) * (StartPoint.Y - EndPoint.Y) / 2);
+            return Math.Abs((StartPoint.X - EndPoint.X) * (StartPoint.Y + EndPoint.Y) / 2);
         }
 
         public bool IsWithinDomain(double parameter)//!!!!!!!!!! we're supposing that the segments go from left to right

@@ -33,12 +33,14 @@ namespace DorvoTor.RhinoX.Salami
 
         public override int GetHashCode()
         {
-            double[] toBeHashed = { this.A, this.B, this.C };
-            return toBeHashed.GetHashCode();
+            // Equals compares the coefficients within a tolerance, which no hash of their values can follow
+            return 0;
         }
 
         public double[] Solve()
         {
+            if (A == 0)
+                return new Linear(C, B).Solve();
             var discriminant = B * B - 4 * A * C;
             if (discriminant < 0)
                 return new double[0];

@@ -37,8 +37,8 @@ namespace DorvoTor.RhinoX.Salami
 
         public override int GetHashCode()
         {
-            var toBeHashed = new DirectedSegment[2] { upperSegment, lowerSegment };
-            return toBeHashed.GetHashCode();
+            // Equals compares the segments within a tolerance, which no hash of their coordinates can follow
+            return 0;
         }
 
         public double GetEndX()
