@@ -174,7 +174,7 @@ namespace Rhino.Geometry
                 }
         }
 
-        internal static BoundingBox Empty => new BoundingBox(Point3d.Unset, Point3d.Unset);
+        public static BoundingBox Empty => new BoundingBox(Point3d.Unset, Point3d.Unset);
         public Point3d Min { get; set; }
         public Point3d Max { get; set; }
         public bool IsValid => Min.IsValid && Max.IsValid && Min.X <= Max.X && Min.Y <= Max.Y && Min.Z <= Max.Z;
@@ -191,6 +191,13 @@ namespace Rhino.Geometry
         {
             if (!other.IsValid) return;
             this = IsValid ? new BoundingBox(GetCorners().Concat(other.GetCorners())) : other;
+        }
+
+        /// <summary>Becomes the world-aligned box of its transformed corners.</summary>
+        public bool Transform(Transform xform)
+        {
+            if (IsValid) this = new BoundingBox(GetCorners().Select(p => xform * p));
+            return IsValid;
         }
 
         public override string ToString() => $"{Min} to {Max}";

@@ -111,6 +111,7 @@ public class PreviewContainerTests
         Assert.Equal(P(6, 2, 3), pc.Points[0].Location);
         Assert.Equal(P(5, 0), pc.Planes[0].Plane.Origin);
         Assert.Equal(5, pc.Extrusions[0].Extrusion.Transformation.M03);
+        Assert.Equal(new BoundingBox(5, 0, -0.5, 9, 4, 3).ToString(), pc.Extrusions[0].GetBoundingBox().ToString());
     }
 
     [Fact]

@@ -143,6 +143,14 @@ public class RhinoDocumentTests
         Assert.Matches(@"^Layer \d\d+$", Doc.Layers.FindIndex(Doc.Objects.Last().Attributes.LayerIndex).Name);
     }
 
+    [Fact]
+    public void ConvertsLengthsFromTheModelUnits()
+    {
+        Assert.Equal(UnitSystem.Millimeters, Doc.ModelUnitSystem);
+        Assert.Equal(12.3, UnitsExtensions.LenghtMetricUnitsToCm(123));
+        Assert.Equal(0.5, UnitsExtensions.ConvertToSIbaseUnit(5, UnitsExtensions.ConvertFromRhinoUnitSystemToUnits(UnitSystem.Decimeters)));
+    }
+
     private static PreviewContainer_RH Exportable()
     {
         var pc = new PreviewContainer_RH();
@@ -170,18 +178,18 @@ public class RhinoDocumentTests
         Assert.Equal(new[] { "diffuse=FF0000C8", "diffuse=FFC80000", "diffuse=FF00C800" }, lines[1..4].Select(l => l.Split(' ')[1]));
         Assert.Equal(new[] { "Mesh material=0", "PolylineCurve material=1", "Mesh material=2" }, lines[4..].Select(l => string.Join(" ", l.Split(' ').Where((_, i) => i is 0 or 2))));
 
-        // ToGLTF writes to a fixed file name, relative to the working directory on this system: run it in a temporary folder.
+        // ToGLTF writes compressed.glb to the desktop: let a temporary folder be the desktop.
         var dir = Directory.CreateTempSubdirectory("dorvotor-gltf-");
-        var cwd = Environment.CurrentDirectory;
+        var desktop = Environment.GetEnvironmentVariable("XDG_DESKTOP_DIR");
         try
         {
-            Environment.CurrentDirectory = dir.FullName;
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", dir.FullName);
             Assert.Null(Exportable().ToGLTF());
-            Assert.Equal(lines[1..], File.ReadAllLines(Assert.Single(dir.GetFiles()).FullName));
+            Assert.Equal(lines[1..], File.ReadAllLines(Path.Combine(dir.FullName, "compressed.glb")));
         }
         finally
         {
-            Environment.CurrentDirectory = cwd;
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", desktop);
             dir.Delete(true);
         }
     }

@@ -236,7 +236,7 @@ public static class GeometryConverters_RhinoDorvoTor
 
     public static Point3d ToPoint3d(this DorvoTor.Geometry.Primitives.Point3D pt) => pt.IsValid ? new Point3d(pt.X, pt.Y, pt.Z) : Point3d.Unset;
 
-    public static Point3d ToPoint3d(this DorvoTor.Geometry.Primitives.Point2D pt) => pt.IsValid ? new Point3d(pt.X, pt.Y, 0) : new Point3d();
+    public static Point3d ToPoint3d(this DorvoTor.Geometry.Primitives.Point2D pt) => pt.IsValid ? new Point3d(pt.X, pt.Y, 0) : Point3d.Unset;
 
     public static IEnumerable<DorvoTor.Geometry.Primitives.Point2D> ToPoints2D(this IEnumerable<Point3d> points)
     {

@@ -26,7 +26,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
 
         public Extrusion_RH DeepCopy()
         {
-            return new Extrusion_RH(this.Polyline.DeepCopy(), this.Height, this.IsCapped, this.Transformation);
+            return new Extrusion_RH(this.Polyline.DeepCopy(), this.Height, this.IsCapped, this.Transformation) { Direction = this.Direction };
         }
 
         public Mesh GetRenderMesh()
@@ -49,13 +49,14 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
         public Polyline GetTop()
         {
             var polyline = this.Polyline.ToPolyline();
-            polyline.Transform(Transform.Translation(Direction));
+            polyline.Transform(Transformation * Transform.Translation(Vector3d.ZAxis * Height));
             return polyline;
         }
 
         public BoundingBox GetBoundingBox()
         {
            var box = this.Polyline.GetBoundingBox();
+            box.Transform(Transformation);
             box.Union(this.GetTop().BoundingBox);
             return box;
         }

@@ -13,7 +13,8 @@ public static class Compressors {
             IncludeNormals = true
         };
 
-        return DracoCompression.Compress(mesh, dracoOptions).ToBase64String();
+        using var compressed = DracoCompression.Compress(mesh, dracoOptions);
+        return compressed.ToBase64String();
     }
 
     public static string CompressToDraco(this Mesh mesh, bool mapZtoY) {

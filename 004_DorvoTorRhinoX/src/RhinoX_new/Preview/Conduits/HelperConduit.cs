@@ -18,7 +18,7 @@ public sealed class HelperConduit : DisplayConduit {
     static int _frameCount = 0;
 
     protected override void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) {
-        BoundingBox boundingBox = new BoundingBox();
+        BoundingBox boundingBox = BoundingBox.Empty;
         foreach (var displayable in PreviewContainer.GetDisplayableObjects()) {
             if (displayable.IsVisible) {
                 boundingBox.Union(displayable.GetBoundingBox());

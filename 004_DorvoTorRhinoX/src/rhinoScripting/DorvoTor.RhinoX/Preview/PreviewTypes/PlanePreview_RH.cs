@@ -24,10 +24,11 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             Plane = planePrev.Plane;
             Name = planePrev.Name;
             IsVisible = planePrev.IsVisible;
+            DisplaySize = planePrev.DisplaySize;
         }
         public BoundingBox GetBoundingBox()
         {
-            var bboxCenterOffset = new Vector3d(5, 5, 5);
+            var bboxCenterOffset = new Vector3d(DisplaySize, DisplaySize, DisplaySize);
             var bboxMin = Plane.Origin - bboxCenterOffset;
             var bboxMax = Plane.Origin + bboxCenterOffset;
             var bbox = new BoundingBox(bboxMin, bboxMax);
@@ -47,7 +48,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
 
         public void PutToRhino(string layerName)
         {
-            Bakery.PutToRhino(Plane, 10, layerName);
+            Bakery.PutToRhino(Plane, DisplaySize, layerName);
         }
     }
 

@@ -41,6 +41,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             Location = pointPreview.Location;
             Material = pointPreview.Material;
             Color = pointPreview.Color;
+            IsVisible = pointPreview.IsVisible;
         }
 
         public BoundingBox GetBoundingBox()

@@ -45,7 +45,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             TextEntity.SetItalic(isItalic);
             TextEntity.Font = new Font(font);
             TextEntity.TextHorizontalAlignment = horizontalAlignment;
-            TextMaterial = new TextMaterial(name, color.ToColour(), "Arial", 0);
+            TextMaterial = new TextMaterial(name, color.ToColour(), font, 0);
             SetTopViewText(plane);
 
         }
@@ -54,7 +54,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
         {
             TextEntity = text;
             TopViewTextEntity = topText;
-            TextMaterial = new TextMaterial(name, Color.ToColour(), "Arial", 0);
+            TextMaterial = new TextMaterial(name, Color.ToColour(), text.Font.FamilyName, 0);
         }
 
         private void SetTopViewText(Plane plane)

@@ -219,7 +219,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
     /// <param name="fillMaterial"></param>
     public void PreviewBrep(Brep brep, FillMaterial fillMaterial)
     {
-        Mesh[] meshes = Mesh.CreateFromBrep(brep, MeshingParameters.FastRenderMesh);
+        Mesh[] meshes = Mesh.CreateFromBrep(brep, MeshingParameters.FastRenderMesh) ?? new Mesh[0];
         foreach (Mesh mesh in meshes)
         {
             MeshPreview_RH meshPreview = new MeshPreview_RH(mesh, fillMaterial);
@@ -316,7 +316,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
     {
         var preview = Breps[i];
 
-        Mesh[] meshes = Mesh.CreateFromBrep(preview.Brep, MeshingParameters.Minimal);
+        Mesh[] meshes = Mesh.CreateFromBrep(preview.Brep, MeshingParameters.Minimal) ?? new Mesh[0];
         foreach (Mesh mesh in meshes)
         {
             mesh.VertexColors.CreateMonotoneMesh(preview.Material.FillColor.ToColor());
@@ -334,7 +334,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
         VertexColorFormat = DracoColorFormat.RGBA,
         IncludeNormals = true
     };
-    var results = DracoCompression.Compress(resultMesh, dracoCompressionOption);
+    using var results = DracoCompression.Compress(resultMesh, dracoCompressionOption);
         return results.ToBase64String();
 
     }
@@ -404,7 +404,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
             var preview = Breps[i];
    
 
-            Mesh[] meshes = Mesh.CreateFromBrep(preview.Brep, MeshingParameters.Minimal);
+            Mesh[] meshes = Mesh.CreateFromBrep(preview.Brep, MeshingParameters.Minimal) ?? new Mesh[0];
 
             var material = new Rhino.DocObjects.Material();
             material.DiffuseColor = preview.Material.FillColor.ToColor(); // 1) Diffuse Color
@@ -505,7 +505,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
             var preview = Breps[i];
 
 
-            Mesh[] meshes = Mesh.CreateFromBrep(preview.Brep, MeshingParameters.Minimal);
+            Mesh[] meshes = Mesh.CreateFromBrep(preview.Brep, MeshingParameters.Minimal) ?? new Mesh[0];
 
             var material = new Rhino.DocObjects.Material();
             material.DiffuseColor = preview.Material.FillColor.ToColor(); // 1) Diffuse Color
@@ -536,7 +536,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
         settings.ExportTextureCoordinates = true;
         settings.ExportVertexColors = true;
         FileGltf gltfService = new FileGltf();
-        FileGltf.Write(@"C:\Users\designer\Desktop\compressed.glb", model, settings);
+        FileGltf.Write(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "compressed.glb"), model, settings);
 
         model.Dispose();
         return null;
