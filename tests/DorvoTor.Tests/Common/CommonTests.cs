@@ -73,6 +73,8 @@ public class MathsTests
     }
 }
 
+// Sets the desktop folder, as the Rhino export test does, so the two never run at once.
+[Collection("Rhino document")]
 public class FilesTests : IDisposable
 {
     private readonly string _root = Path.Combine(Path.GetTempPath(), "dorvotor-tests-" + Guid.NewGuid().ToString("N"));
