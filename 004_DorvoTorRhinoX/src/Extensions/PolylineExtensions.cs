@@ -25,7 +25,14 @@ namespace DorvoTor.RhinoX.Extensions
             if (dashLength + gapLength > polyline.Length) return dashedLines;
 
             var plCurve = polyline.ToNurbsCurve();
-            var dashedCurveParams = plCurve.DivideByLength(dashLength + gapLength, true);
+            var periodParams = plCurve.DivideByLength(dashLength + gapLength, true);
+            // Each period begins with its gap; its dash takes the rest of it
+            var dashedCurveParams = periodParams
+                .SelectMany((start, k) => k < periodParams.Length - 1 &&
+                    plCurve.LengthParameter(k * (dashLength + gapLength) + gapLength, out var gapEnd)
+                        ? new[] { start, gapEnd }
+                        : new[] { start })
+                .ToArray();
 
             for (int i = 0; i < dashedCurveParams.Length - 1; i++)
             {
@@ -115,12 +122,20 @@ namespace DorvoTor.RhinoX.Extensions
                 return null;
             }
 
+            curve1.TryGetPlane(out var plane);
+            var transformTo = Transform.PlaneToPlane(plane, Plane.WorldXY);
+            var transformFrom = Transform.PlaneToPlane(Plane.WorldXY, plane);
+            var planar1 = new Polyline(polyline1);
+            var planar2 = new Polyline(polyline2);
+            planar1.Transform(transformTo);
+            planar2.Transform(transformTo);
+
             var pathsDOuter = new PathsD();
             var pathsDInner = new PathsD();
-            pathsDOuter.Add(polyline1.ToPathD());
-            pathsDInner.Add(polyline2.ToPathD());
+            pathsDOuter.Add(planar1.ToPathD());
+            pathsDInner.Add(planar2.ToPathD());
             var polys = new List<NurbsCurve>(Clipper.Intersect(pathsDOuter, pathsDInner, FillRule.NonZero)
-                .Select(path => path.ToClosedPolyline().ToNurbsCurve()));
+                .Select(path => path.ToPolylineAndTransform(transformFrom).ToNurbsCurve()));
             return Brep.CreatePlanarBreps(polys, 0.001);
         }
 
@@ -368,7 +383,10 @@ namespace DorvoTor.RhinoX.Extensions
                 throw new ApplicationException("Both points need to lie on a polyline");
             }
 
-            var points = Enumerable.Range(index1 + 1, index2 - index1).Select(i => polyline.Point(i)).ToList();
+            var points = (index1 <= index2
+                    ? Enumerable.Range(index1 + 1, index2 - index1)
+                    : Enumerable.Range(index2 + 1, index1 - index2).Reverse())
+                .Select(i => polyline.Point(i)).ToList();
 
             if (points.Count() > 0)
             {

@@ -94,7 +94,7 @@ namespace Rhino.Geometry
         public Curve DuplicateCurve() { var c = (Curve)MemberwiseClone(); c.V = new List<Point3d>(V); return c; }
         public Curve[] DuplicateSegments() =>
             Enumerable.Range(0, Math.Max(N - 1, 0)).Where(i => V[i] != V[i + 1]).Select(i => (Curve)new LineCurve(V[i], V[i + 1])).ToArray();
-        public NurbsCurve ToNurbsCurve() => new NurbsCurve(V) { _domain = _domain };
+        public NurbsCurve ToNurbsCurve() => new NurbsCurve(V) { _domain = _domain, W = (this as NurbsCurve)?.W };
 
         public bool IsLinear() => IsLinear(RhinoMath.ZeroTolerance);
         public bool IsLinear(double tolerance) =>
@@ -115,6 +115,7 @@ namespace Rhino.Geometry
         public Vector3d TangentAt(double t) { int i = Seg(Local(t)); var v = V[i + 1] - V[i]; v.Unitize(); return v; }
         public Point3d PointAtNormalizedLength(double length) => At(LocalAtLength(length * GetLength()));
         public double GetLength() => N < 2 ? 0 : Cumulative()[N - 1];
+        public bool LengthParameter(double segmentLength, out double t) { t = Param(LocalAtLength(segmentLength)); return segmentLength >= 0 && segmentLength <= GetLength(); }
 
         public double[] DivideByLength(double segmentLength, bool includeEnds) => DivideByLength(segmentLength, includeEnds, out _);
         public double[] DivideByLength(double segmentLength, bool includeEnds, out Point3d[] points)
@@ -291,6 +292,8 @@ namespace Rhino.Geometry
     public class NurbsCurve : Curve
     {
         internal NurbsCurve(IEnumerable<Point3d> points) : base(points) { }
+        /// <summary>Control point weights (they do not bend the vertex-list curve), null while all are 1; replaced, never written in place, so copies keep their own.</summary>
+        internal double[] W;
         public Collections.NurbsCurvePointList Points => new Collections.NurbsCurvePointList(this);
     }
 
@@ -316,7 +319,14 @@ namespace Rhino.Geometry.Collections
         readonly NurbsCurve _curve;
         internal NurbsCurvePointList(NurbsCurve curve) { _curve = curve; }
         public int Count => _curve.V.Count;
-        public ControlPoint this[int index] => new ControlPoint(_curve.V[index]);
-        public bool SetPoint(int index, Point3d point) { _curve.V[index] = point; return true; }
+        public ControlPoint this[int index] => new ControlPoint(_curve.V[index], _curve.W?[index] ?? 1);
+        public bool SetPoint(int index, Point3d point, double weight)
+        {
+            _curve.V[index] = point;
+            if (weight == 1 && _curve.W == null) return true;
+            _curve.W = _curve.W?.ToArray() ?? Enumerable.Repeat(1.0, Count).ToArray();
+            _curve.W[index] = weight;
+            return true;
+        }
     }
 }

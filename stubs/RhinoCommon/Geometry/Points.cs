@@ -123,7 +123,8 @@ namespace Rhino.Geometry
 
     public struct ControlPoint
     {
-        internal ControlPoint(Point3d location) { Location = location; }
+        internal ControlPoint(Point3d location, double weight) { Location = location; Weight = weight; }
         public Point3d Location { get; set; }
+        public double Weight { get; set; }
     }
 }

@@ -25,6 +25,7 @@ public class CurveExtensionsTests
         Assert.False(CurveExtensions.ContainsOrIntersects(Box, Segment(20, 0, 30, 0)));
         Assert.False(CurveExtensions.ContainsOrIntersects(a, Box));
         Assert.False(CurveExtensions.ContainsOrIntersects(null, Box));
+        Assert.False(Box.IsCoplanar(Square().MovePolylineByVector(new Vector3d(0, 0, -5)).ToNurbsCurve()));
     }
 
     [Fact]
@@ -84,10 +85,13 @@ public class CurveExtensionsTests
         var merged = new[] { Segment(0, 0, 5, 0), Segment(5, 0, 10, 0), Segment(10, 0, 10, 10) }.SimplifyAndSegmentize();
         Assert.Equal(new[] { 10.0, 10.0 }, merged.Select(c => c.GetLength()));
 
-        var ordered = new List<Curve> { Segment(0, 0, 10, 0), Segment(0, 0, 2, 0) };
-        Segment(0, 0, 5, 0).InsertInCurvesOrderedByLengthList(ordered);
-        Segment(0, 0, 1, 0).InsertInCurvesOrderedByLengthList(ordered);
+        var ordered = new List<Curve>();
+        foreach (var length in new[] { 2.0, 10, 5, 1 }) Segment(0, 0, length, 0).InsertInCurvesOrderedByLengthList(ordered);
         Assert.Equal(new[] { 10.0, 5, 2, 1 }, ordered.Select(c => c.GetLength()));
+
+        var rational = Square().ToNurbsCurve();
+        rational.Points.SetPoint(1, rational.Points[1].Location, 0.5);
+        Assert.Equal(0.5, ((NurbsCurve)rational.Reproject((x, y) => (2 * x, 2 * y))).Points[1].Weight);
 
         Assert.Equal(3, Box.Extrude(new Vector3d(0, 0, 3), true, true).Faces.Count());
         Assert.Single(Box.Extrude(new Vector3d(0, 0, 3)).Faces);
@@ -122,10 +126,12 @@ public class PolylineExtensionsTests
     {
         var line = Assert.Single(new List<Polyline> { new([P(0, 0), P(10, 0)]) }.Clipper2Offset(1, 0.01));
         Assert.Equal(new BoundingBox(0, -1, 0, 10, 1, 0).ToString(), line.GetBoundingBox(true).ToString());
-        Assert.Equal(new[] { 64.0, 144 }, new List<Polyline> { Square() }.Clipper2Offset(1, 0.01).Select(c => c.GetArea()).Order());
+        Assert.Equal(144, Assert.Single(new List<Polyline> { Square() }.Clipper2Offset(1, 0.01)).GetArea(), 6);
+        Assert.Equal(0.36, Assert.Single(new List<Polyline> { Square(0.4) }.Clipper2Offset(0.1, 0.001)).GetArea(), 6);
 
-        var overlap = Assert.Single(Square().IntersectionClipper(Square(10, 5)));
-        Assert.Equal(new BoundingBox(5, 0, 0, 10, 10, 0).ToString(), overlap.GetBoundingBox(true).ToString());
+        var up = new Vector3d(0, 0, 5);
+        var overlap = Assert.Single(Square().MovePolylineByVector(up).IntersectionClipper(Square(10, 5).MovePolylineByVector(up)));
+        Assert.Equal(new BoundingBox(5, 0, 5, 10, 10, 5).ToString(), overlap.GetBoundingBox(true).ToString());
         Assert.Null(new Polyline([P(0, 0), P(1, 0)]).IntersectionClipper(Square()));
 
         Assert.Equal(150, Assert.Single(new[] { Square(), Square(10, 5) }.CreateBooleanUnionClipper2()).GetArea(), 6);
@@ -142,6 +148,9 @@ public class PolylineExtensionsTests
         Assert.True(square.MakeCounterClockwise(XY));
         Assert.False(new Polyline([P(0, 0), P(1, 0)]).MakeClockwise(XY));
         Assert.True(new Polyline([P(0, 0), P(10, 0), P(10, 10), P(0, 0.0005)]).MakeClosed(0.001).IsClosed);
+
+        var dashes = new Polyline([P(0, 0), P(10, 0)]).GetDashed(2, 1);
+        Assert.Equal(new[] { (1.0, 3.0), (4.0, 6.0), (7.0, 9.0) }, dashes.Select(d => (Math.Round(d[0].X, 9), Math.Round(d[^1].X, 9))));
 
         var path = new Polyline([P(0, 0), P(5, 0), P(10, 0), P(10, 20)]);
         Assert.Equal(new Line(P(10, 0), P(10, 20)), path.GetLongestSegment());

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Numerics;
 using System.Text;
 using DorvoTor.Collections;
+using DorvoTor.Geometry.Algorithms.MaxiumRectangleFinder;
 using DorvoTor.RhinoX.Algorithms;
 using DorvoTor.RhinoX.Extensions;
 using DorvoTor.RhinoX.Preview.Compressors;
@@ -121,6 +122,12 @@ public class PointMatrixTests
         cut.UnsetColumn(0);
         cut.UnsetColumn(1);
         Assert.Equal(new[,] { { P(2, 0), P(3, 0) }, { P(2, 1), P(3, 1) } }, cut.RemoveInvalidRowsAndColumns());
+        cut.UnsetColumnPart(2, 1, 3);
+        Assert.Equal(1, cut.UnsetBackPartOfFirstValidColumnFromLeft(1));
+        Assert.Equal((Point3d.Unset, P(3, 1)), (cut[0, 2], cut[1, 3]));
+
+        var grid = PointMatrixExtensions.CreatePointMatrix(2, 2, Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis);
+        Assert.Equal(4, PointMatrixExtensions.GetJaggedGridFromMultipleRectangles(grid, [new(0, 0, 1, 1), new(1, 1, 1, 1)]).GetValidPointsCount());
 
         var square = Square(2.5).ToNurbsCurve();
         Assert.Equal(3, pts.Contains(square, PointContainment.Inside, false, 0.001).GetValidPointsCount());
@@ -128,6 +135,9 @@ public class PointMatrixTests
         Assert.Equal(3, pts.MarkPointsWithinRadiusInvalid(Point3d.Origin, 1));
         Assert.Equal(9, pts.GetValidPointsCount());
     }
+
+    [Fact]
+    public void PopulatesTheFacesOfABox() => Assert.Equal(32, new BoundingBox(0, 0, 0, 2, 1, 1).PopulateSquareGrid(1).Count);
 
     [Fact]
     public void ComputesTheOrthogonalConcaveHull() => Assert.Equal(5, L().GetArea(), 9);

@@ -17,7 +17,7 @@ public static class CurveExtensions
         {
             ControlPoint point = crv.Points[i];
             Point3d reprojectedPoint = point.Location.Reproject(reprojectionDelegate);
-            crv.Points.SetPoint(i, reprojectedPoint);
+            crv.Points.SetPoint(i, reprojectedPoint, point.Weight);
         }
         return crv;
     }
@@ -350,7 +350,7 @@ public static class CurveExtensions
         return curves
             .Select(o => o.GetClosestPoint(searchPoint))
             .Select(o => (distance: o.DistanceTo(searchPoint), point: o))
-            .OrderBy(o => o.distance).FirstOrDefault().point;
+            .OrderBy(o => o.distance).FirstOrDefault((distance: double.MaxValue, point: Point3d.Unset)).point;
     }
 
     public static Point3d ClosestPoint(this IEnumerable<Curve> curves, Point3d point)
@@ -448,7 +448,7 @@ public static class CurveExtensions
 
         var isParallel = p1.Normal.IsParallelTo(p2.Normal) != 0;
 
-        var isCoPlanar = p1.DistanceTo(p2.Origin) < 0.001;
+        var isCoPlanar = Math.Abs(p1.DistanceTo(p2.Origin)) < 0.001;
 
         return isParallel && isCoPlanar;
     }
@@ -547,7 +547,10 @@ public static class CurveExtensions
         if (!region.IsPlanar()) return null;
 
         if (region.ClosedCurveOrientation() == CurveOrientation.Clockwise)
+        {
+            region = region.DuplicateCurve();
             region.Reverse();
+        }
 
         region.TryGetPlane(out var plane);
 
@@ -575,9 +578,9 @@ public static class CurveExtensions
 
         Point3d closestPoint = new();
         double maxDistance = 0;
-        for (int i = 0; i < xDivCount - 1; i++)
+        for (int i = 0; i < xDivCount; i++)
         {
-            for (int j = 0; j < yDivCount - 1; j++)
+            for (int j = 0; j < yDivCount; j++)
             {
                 var registerPt = ptt + xVec * i + yVec * j;
 
@@ -714,7 +717,7 @@ public static class CurveExtensions
 
     public static void InsertInCurvesOrderedByLengthList(this Curve curve, List<Curve> orderedList)
     {
-        if (curve == null || curve.IsValid == false || orderedList == null || orderedList.Count == 0) return;
+        if (curve == null || curve.IsValid == false || orderedList == null) return;
 
         int index = orderedList.FindIndex(item => item.GetLength() < curve.GetLength());
 

@@ -76,7 +76,7 @@ namespace DorvoTor.RhinoX.Algorithms
     }
 
     /// <summary>
-    /// Removes segment if corridor size is lesser than minimum offset distance. Function checks both sides of the contour.
+    /// Removes segment if corridor size is lesser than minimum offset distance. Function checks both sides of an open contour; a closed one is kept whole.
     /// </summary>
     /// <param name="curve"></param>
     /// <param name="offsetDistance"></param>
@@ -84,6 +84,7 @@ namespace DorvoTor.RhinoX.Algorithms
     private static Curve PrepareCurveForOffsetting(this Curve curve, double offsetDistance)
     {
       if (curve is null) return null;
+      if (curve.IsClosed) return curve;
 
       List<Curve> segments = curve.DuplicateSegments().ToList();
 

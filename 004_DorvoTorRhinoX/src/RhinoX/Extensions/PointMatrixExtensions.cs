@@ -267,6 +267,7 @@ public static class PointMatrixExtensions
     public static Point3d[,] GetJaggedGridFromMultipleRectangles(Point3d[,] boundingGrid, IEnumerable<MaximumRectangleFinderResult> maxRects)
     {
         Point3d[,] reducedGrid = new Point3d[boundingGrid.GetLength(0), boundingGrid.GetLength(1)];
+        bool[,] isSet = new bool[boundingGrid.GetLength(0), boundingGrid.GetLength(1)];
         foreach (MaximumRectangleFinderResult rectangle in maxRects)
         {
             for (int i = 0; i < reducedGrid.GetRowsCount(); i++)
@@ -277,10 +278,11 @@ public static class PointMatrixExtensions
                     if (i >= rectangle.FromRow && i <= rectangle.ToRow && j >= rectangle.FromColumn && j <= rectangle.ToColumn)
                     {
                         reducedGrid[i, j] = boundingGrid[i, j];
+                        isSet[i, j] = true;
                     }
                     else
                     {
-                        if (reducedGrid[i, j] == new Point3d(0, 0, 0))
+                        if (!isSet[i, j])
                         {
                             // If the point is outside the rectangle, set it to Unset
                             reducedGrid[i, j] = Point3d.Unset;
@@ -561,7 +563,7 @@ public static class PointMatrixExtensions
         for (int i = 0; i < pts.GetColumnsCount(); i++) // column iteration
         {
 
-            for (int j = height - 1; j > 0; j--) // row iteration
+            for (int j = height - 1; j >= 0; j--) // row iteration
             {
                 if (pts[j, i].IsValid)
                 {
@@ -678,7 +680,7 @@ public static class PointMatrixExtensions
             }
         }
 
-        for (int i = pts.GetColumnsCount() - 1; i > 0; i--)
+        for (int i = pts.GetColumnsCount() - 1; i >= 0; i--)
         {
             if (pts.GetColumn(i).Any(o => o.IsValid))
             {
@@ -697,7 +699,7 @@ public static class PointMatrixExtensions
             }
         }
 
-        for (int i = pts.GetRowsCount() - 1; i > 0; i--)
+        for (int i = pts.GetRowsCount() - 1; i >= 0; i--)
         {
             if (pts.GetRow(i).Any(o => o.IsValid))
             {
@@ -712,11 +714,12 @@ public static class PointMatrixExtensions
 
     public static void CleanSmallNeumannNeighbourhoods(this Point3d[,] pts, int minNeighbours)
     {
+        Point3d[,] counted = pts.DeepCopy();
         for (int i = 0; i < pts.GetRowsCount(); i++)
         {
             for (int j = 0; j < pts.GetColumnsCount(); j++)
             {
-                if (NeumannNeighboursCount(pts, i, j) < minNeighbours)
+                if (NeumannNeighboursCount(counted, i, j) < minNeighbours)
                 {
                     pts[i, j] = Point3d.Unset;
                 }
@@ -727,11 +730,12 @@ public static class PointMatrixExtensions
 
     public static void CleanSmallMooreNeighbourhoods(this Point3d[,] pts, int minNeighbours)
     {
+        Point3d[,] counted = pts.DeepCopy();
         for (int i = 0; i < pts.GetRowsCount(); i++)
         {
             for (int j = 0; j < pts.GetColumnsCount(); j++)
             {
-                if (MooreNeighboursCount(pts, i, j) < minNeighbours)
+                if (MooreNeighboursCount(counted, i, j) < minNeighbours)
                 {
                     pts[i, j] = Point3d.Unset;
                 }

@@ -21,7 +21,7 @@ public static class BoundingBoxExtensions {
         var ptsLeft = PopulatePtsGridOnRectangle(corners[0], corners[1], corners[4], countX, countZ);
         var lenY = corners[3] - corners[0];
         var pts3 = ptsLeft.Select(o => o + lenY);
-        var ptsFront = PopulatePtsGridOnRectangle(corners[0], corners[3], corners[4], countX, countZ);
+        var ptsFront = PopulatePtsGridOnRectangle(corners[0], corners[3], corners[4], countY, countZ);
         var lenX = corners[1] - corners[0];
         var pts4 = ptsFront.Select(o => o + lenX);
         if (includeBottom) {

@@ -42,7 +42,11 @@ namespace DorvoTor.RhinoX.Extensions
             return b;
         }
 
-        public static Bitmap ResizeGHIcon(this Bitmap imgToResize) => imgToResize.Clone() is Bitmap bmp ? bmp.ResizeBitmap(Constants.ICON_SIZE) : imgToResize;
+        public static Bitmap ResizeGHIcon(this Bitmap imgToResize)
+        {
+            using var clone = imgToResize.Clone() as Bitmap;
+            return clone != null ? clone.ResizeBitmap(Constants.ICON_SIZE) : imgToResize;
+        }
 
         public static void PrintActiveRhinoViewportToPdf(string pdfName)
         {

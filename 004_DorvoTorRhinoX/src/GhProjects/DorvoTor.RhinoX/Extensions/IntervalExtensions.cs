@@ -26,11 +26,11 @@ namespace DorvoTor.RhinoX.Extensions
                 result.Add(new Interval(i1.Min, i2.Min));
                 result.Add(new Interval(i2.Max, i1.Max));
             }
-            else if (i1.Min >= i2.Min && i1.Max >= i2.Max) // (23, 64) - (14, 32) = (32, 64)
+            else if (i1.Min >= i2.Min && i1.Max > i2.Max) // (23, 64) - (14, 32) = (32, 64)
             {
                 result.Add(new Interval(i2.Max, i1.Max));
             }
-            else if (i1.Min <= i2.Min && i1.Max <= i2.Max) // (23, 64) - (32, 72) = (23, 32)
+            else if (i1.Min < i2.Min && i1.Max <= i2.Max) // (23, 64) - (32, 72) = (23, 32)
             {
                 result.Add(new Interval(i1.Min, i2.Min));
             }

@@ -7,20 +7,23 @@ namespace DorvoTor.RhinoX.Extensions;
 
 public static class ClipperOffsetExtensions
 {
+    // Path64 coordinates are model coordinates times this, so that the integer paths keep three decimals
+    private const double Path64Scale = 1000;
+
     public static List<Curve> Clipper2Offset(this List<Polyline> polylines, double myDist, double simplificationAccuracy)
     {
         ClipperOffset clipperOffset = new ClipperOffset(2.0, 0.0, false, false);
         foreach (Polyline polyline in polylines)
         {
-            EndType type = EndType.Joined;
+            EndType type = EndType.Polygon;
             if (!polyline.IsClosed) type = EndType.Butt;
             clipperOffset.AddPath(polyline.ToPath64(), JoinType.Miter, type);
         }
         
         Paths64 solution = new Paths64();
 
-        clipperOffset.Execute(myDist, solution);
-        solution = Clipper2Lib.Clipper.SimplifyPaths(solution, simplificationAccuracy, true);
+        clipperOffset.Execute(myDist * Path64Scale, solution);
+        solution = Clipper2Lib.Clipper.SimplifyPaths(solution, simplificationAccuracy * Path64Scale, true);
 
         List<Curve> curvesList = new List<Curve>();
         foreach (Path64 path64 in solution)
@@ -39,7 +42,7 @@ public static class ClipperOffsetExtensions
 
         foreach (Rhino.Geometry.Point3d point in polyline)
         {
-            polylinePath64.Add(new Point64(point.X, point.Y));
+            polylinePath64.Add(new Point64(point.X * Path64Scale, point.Y * Path64Scale));
         }
 
         return polylinePath64;
@@ -63,10 +66,10 @@ public static class ClipperOffsetExtensions
 
         foreach (Point64 p64 in path64)
         {
-            vertices.Add(new Point3d(p64.X, p64.Y, 0));
+            vertices.Add(new Point3d(p64.X / Path64Scale, p64.Y / Path64Scale, 0));
         }
 
-        vertices.Add(new Point3d(path64[0].X, path64[0].Y, 0));
+        vertices.Add(new Point3d(path64[0].X / Path64Scale, path64[0].Y / Path64Scale, 0));
         return new Polyline(vertices);
     }
 
