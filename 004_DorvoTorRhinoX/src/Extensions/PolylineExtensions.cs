@@ -520,7 +520,7 @@ namespace DorvoTor.RhinoX.Extensions
             for (int i = 0; i < polyline.Count; i++)
             {
                 Point3d pt = polyline[i];
-                polylineString += $"({pt.X},{pt.Y})";
+                polylineString += FormattableString.Invariant($"({pt.X},{pt.Y})");
                 if (i != polyline.Count - 1)
                 {
                     polylineString += ",";

@@ -136,6 +136,7 @@ public class TransformAndConverterTests
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             var text = new Polyline([P(0.5, 0), P(10, 2.25)]).ToStringPolyline2d();
             Assert.Equal(new[] { (0.5, 0.0), (10, 2.25) }, GeometrySerializers.StringToPolyline2d(text));
+            Assert.Equal(new[] { (0.5, 0.0), (10, 2.25) }, GeometrySerializers.StringToPolyline2d(new Polyline([P(0.5, 0), P(10, 2.25)]).ConvertPolylineToString()));
         }
         finally
         {
