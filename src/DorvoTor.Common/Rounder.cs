@@ -10,7 +10,7 @@ public static class Rounder
         }
 
         double abs = Math.Abs(number);
-        double power = Math.Pow(10, Math.Floor(Math.Log10(Math.Abs(abs))));
+        double power = Math.Pow(10, Math.Floor(Math.Log10(abs)));
 
         // Round the number
         double rounded = Math.Ceiling(abs / power);
