@@ -7,9 +7,9 @@ public static class UnitsConverter
         return meters / UnitConstants.FOOT_TO_METER;
     }
 
-    public static double ConvertSquareMetersToSquareFeet(double meters)
+    public static double ConvertSquareMetersToSquareFeet(double squareMeters)
     {
-        return meters / (UnitConstants.FOOT_TO_METER * UnitConstants.FOOT_TO_METER);
+        return squareMeters / (UnitConstants.FOOT_TO_METER * UnitConstants.FOOT_TO_METER);
     }
 
     public static double ConvertSquareFeetToSquareMeters(double squareFeet)
