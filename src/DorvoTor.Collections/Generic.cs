@@ -192,7 +192,7 @@ namespace DorvoTor.Collections
         public static IEnumerable<T> DeepCopy<T>(this IEnumerable<T> listToClone)
             where T : IDeepCopyable<T>
         {
-            return listToClone.Select(item => (T)item.DeepCopy());
+            return listToClone.Select(item => item.DeepCopy());
         }
 
         public static List<T> DeepCopyToList<T>(this IList<T> listToClone)

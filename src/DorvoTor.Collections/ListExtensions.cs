@@ -18,11 +18,11 @@ namespace DorvoTor.Collections
         {
             var lists = new List<List<T>>();
 
-            int itemsPerList = (int)Math.Ceiling((double)list.Count / (double)count);
+            int itemsPerList = (int)Math.Ceiling((double)list.Count / count);
 
             if (list.Count < count * itemsPerList)
             {
-                int listsCount = (int)Math.Ceiling((double)list.Count / (double)itemsPerList);
+                int listsCount = (int)Math.Ceiling((double)list.Count / itemsPerList);
 
                 for (int i = 0; i < listsCount; i++)
                 {
