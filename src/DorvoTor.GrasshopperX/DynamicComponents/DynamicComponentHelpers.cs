@@ -51,14 +51,13 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
         private static IGH_Param CreateParam<T>(string name, string nickName, string description, GH_ParamAccess accessType)
             where T : IGH_Param, new()
         {
-            var param = new T
+            return new T
             {
                 Name = name,
                 NickName = nickName,
                 Description = description,
                 Access = accessType
             };
-            return param;
         }
         // Generate a generic name based on the property's type and name
         private static string GetGenericName(PropertyInfo property)
@@ -89,8 +88,7 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
                 description += "\n";
                 description += "}";
             }
-            var toReturn = new Param_GenericObject { Name = name, NickName = name, Description = description, Access = accessType };
-            return toReturn;
+            return new Param_GenericObject { Name = name, NickName = name, Description = description, Access = accessType };
         }
 
         public static bool IsCollection(this PropertyInfo property)

@@ -126,7 +126,6 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
             // Get the parameters of the chosen constructor
             var constructorParams = constructor.GetParameters();
             object[] args = new object[constructorParams.Length];
-            var allProperties = typeof(T).GetProperties();
             for (int i = 0; i < constructorParams.Length; i++)
             {
                 var param = constructorParams[i];
@@ -135,8 +134,7 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
             }
 
             // Create the object using the parameterized constructor
-            T instance = (T)constructor.Invoke(args);
-            return instance;
+            return (T)constructor.Invoke(args);
         }
 
         private object GetDataDynamically(Grasshopper.Kernel.IGH_DataAccess DA, string paramName, Type paramType)
