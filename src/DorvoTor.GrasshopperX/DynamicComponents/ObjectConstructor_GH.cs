@@ -321,8 +321,8 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
         }
         private object GetSubDData(Grasshopper.Kernel.IGH_DataAccess DA, int inputIndex)
         {
-            Rhino.Geometry.SubD SubDValue = null;
-            return DA.GetData(inputIndex, ref SubDValue) ? SubDValue : null;
+            Rhino.Geometry.SubD subDValue = null;
+            return DA.GetData(inputIndex, ref subDValue) ? subDValue : null;
         }
     }
 }

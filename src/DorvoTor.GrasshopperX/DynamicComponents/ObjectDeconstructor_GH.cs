@@ -31,13 +31,13 @@ namespace DorvoTor.GrasshopperX.DynamicComponents
         }
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
-            PropertyInfo[] AccessAllProperties = typeof(T).GetProperties();
-            foreach (var property in AccessAllProperties)
+            PropertyInfo[] allProperties = typeof(T).GetProperties();
+            foreach (var property in allProperties)
             {
                 var ghAccessType = DynamicComponentHelpers.GetAccessType(property);
-                var IsListType = ghAccessType == Grasshopper.Kernel.GH_ParamAccess.list ? " List" : "";
+                var listLabel = ghAccessType == Grasshopper.Kernel.GH_ParamAccess.list ? " List" : "";
                 var name = property.Name;
-                pManager.AddGenericParameter(name, name, "Property: " + property.Name + ", access: " + IsListType, ghAccessType);
+                pManager.AddGenericParameter(name, name, "Property: " + property.Name + ", access: " + listLabel, ghAccessType);
 
             }
         }
