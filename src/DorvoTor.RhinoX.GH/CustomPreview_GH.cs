@@ -14,10 +14,10 @@ public abstract class CustomPreview_GH : GH_Component
 		: base(name, nickname, description, category, subCategory)
 	{
 		Conduit = new HelperConduit();
-		ObjectChanged += BoostedGHComponent_ObjectChanged;
+		ObjectChanged += CustomPreview_ObjectChanged;
 	}
 
-	private void BoostedGHComponent_ObjectChanged(IGH_DocumentObject sender, GH_ObjectChangedEventArgs e)
+	private void CustomPreview_ObjectChanged(IGH_DocumentObject sender, GH_ObjectChangedEventArgs e)
 	{
 		if (e.Type == GH_ObjectEventType.Enabled || e.Type == GH_ObjectEventType.Preview)
 		{
