@@ -44,7 +44,7 @@ public class Hatch_GH : CustomPreview_GH
         DA.GetData(4, ref color);
         DA.GetData(5, ref colorPolyline);
 
-        var hatches = Hatch.Create(curves, index, rotationRadians, scale, 0.001);
+        var hatches = Hatch.Create(curves, index, rotationRadians, scale, Constants.PRECISE_TOLERANCE);
         if (hatches == null) return;
 
         foreach (var hatch in hatches)
