@@ -4,7 +4,7 @@ using DorvoTor.Geometry.Primitives;
 namespace DorvoTor.Geometry.Converters;
 public static class ClipperConverters
 {
-    public static Point2D ToPoint3D(this PointD pointd) => new(pointd.x, pointd.y);
+    public static Point2D ToPoint2D(this PointD pointd) => new(pointd.x, pointd.y);
     public static PointD ToPointD(this Point2D point2D) => new(point2D.X, point2D.Y);
 
     public static PathD ToPathD(this Polyline2D polyline) => new(polyline.Points.Select(o => o.ToPointD()));
@@ -44,5 +44,5 @@ public static class ClipperConverters
 
     public static IEnumerable<Polyline2D> ToPolylines2D(this PathsD paths) => paths.Select(o => o.ToPolyline2D());
 
-    public static Polyline2D ToPolyline2D(this PathD pathD) => new(pathD.Select(o => o.ToPoint3D()));
+    public static Polyline2D ToPolyline2D(this PathD pathD) => new(pathD.Select(o => o.ToPoint2D()));
 }
