@@ -49,9 +49,9 @@ public static class CoordinatesConverter
     {
         double[] epsg4326 = [longitude, latitude];
 
-        var epsg2180 = transformation.MathTransform.Transform(epsg4326);
+        var projected = transformation.MathTransform.Transform(epsg4326);
 
-        return (epsg2180[0], epsg2180[1]);
+        return (projected[0], projected[1]);
     }
 
     /// <returns>Easting and northing in EPSG:2180.</returns>

@@ -29,8 +29,8 @@ public static partial class Intersector
             var boxA = boxesA[aId];
             for (int bId = 0; bId < segsB.Length; bId++)
             {
-                var boxA1 = boxesB[bId];
-                if (boxA.Intersects(boxA1))
+                var boxB = boxesB[bId];
+                if (boxA.Intersects(boxB))
                 {
                     var segB = segsB[bId];
                     var overlap = segA.Overlap(segB, angleTolerance, distanceFromLineTolerance);
@@ -59,8 +59,8 @@ public static partial class Intersector
             var boxA = boxesA[aId];
             for (int bId = 0; bId < segsB.Length; bId++)
             {
-                var boxA1 = boxesB[bId];
-                if (boxA.Intersects(boxA1))
+                var boxB = boxesB[bId];
+                if (boxA.Intersects(boxB))
                 {
                     var segB = segsB[bId];
                     var overlap = segA.Overlap_GetInterval(segB, angleTolerance, distanceFromLineTolerance);

@@ -11,9 +11,9 @@ namespace DorvoTor.Geometry.Preview
         public FillMaterial Material { get; set; }
         public Dictionary<string, object> Atts { get; set; } = [];
 
-        public ExtrusionPreview(Extrusion mesh, FillMaterial material)
+        public ExtrusionPreview(Extrusion extrusion, FillMaterial material)
         {
-            Extrusion = mesh;
+            Extrusion = extrusion;
             Material = material;
         }
 

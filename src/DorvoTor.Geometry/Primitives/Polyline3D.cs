@@ -166,12 +166,12 @@ namespace DorvoTor.Geometry.Primitives
         /// <summary>
         /// Operator +
         /// </summary>
-        /// <param name="polyline2D"></param>
+        /// <param name="polyline3D"></param>
         /// <param name="vector"></param>
         /// <returns></returns>
-        public static Polyline3D operator +(Polyline3D polyline2D, Vector2D vector)
+        public static Polyline3D operator +(Polyline3D polyline3D, Vector2D vector)
         {
-            return polyline2D.Move(vector);
+            return polyline3D.Move(vector);
         }
 
         /// <summary>

@@ -39,18 +39,18 @@ public class Array2DJsonConverter<T> : JsonConverter<T[,]>
 
         T[,] multidimArray = new T[numberOfRows, numberOfColumns];
 
-        for (int columnIndex = 0; columnIndex < numberOfRows; columnIndex++)
+        for (int rowIndex = 0; rowIndex < numberOfRows; rowIndex++)
         {
-            var currentRow = temporaryContainer[columnIndex];
+            var currentRow = temporaryContainer[rowIndex];
 
             if (currentRow.Count != numberOfColumns)
             {
                 throw new JsonException("Array has different columns lengths");
             }
 
-            for (int rowIndex = 0; rowIndex < numberOfColumns; rowIndex++)
+            for (int columnIndex = 0; columnIndex < numberOfColumns; columnIndex++)
             {
-                multidimArray[columnIndex, rowIndex] = currentRow[rowIndex];
+                multidimArray[rowIndex, columnIndex] = currentRow[columnIndex];
             }
         }
 

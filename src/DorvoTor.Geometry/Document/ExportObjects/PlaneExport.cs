@@ -9,13 +9,13 @@ public class PlaneExport : ExportAttributesHandler,
 {
     public Plane3D Plane { get; set; }
 
-    public PlaneExport(Plane3D    point3DPreview,
+    public PlaneExport(Plane3D    plane,
                        string     name,
                        IObjectAttributes attributes)
         : base(attributes)
     {
         Atts = new(Atts) { { "Name", name } };
-        Plane = point3DPreview;
+        Plane = plane;
     }
 
     [JsonConstructor]
