@@ -15,8 +15,8 @@ public static class ClipperConverters
 
         foreach (var polyline in polylines)
         {
-            PathD path1 = polyline.ToPathD();
-            result.Add(path1);
+            PathD path = polyline.ToPathD();
+            result.Add(path);
         }
 
         return result;
@@ -31,12 +31,12 @@ public static class ClipperConverters
 
         foreach (var polyline in polylines)
         {
-            PathD path1 = polyline.ToPathD();
+            PathD path = polyline.ToPathD();
 
-            if (!Clipper.IsPositive(path1))
-                path1.Reverse();
+            if (!Clipper.IsPositive(path))
+                path.Reverse();
 
-            result.Add(path1);
+            result.Add(path);
         }
 
         return result;

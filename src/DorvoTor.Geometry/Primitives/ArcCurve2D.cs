@@ -14,8 +14,8 @@ namespace DorvoTor.Geometry.Primitives
             {
                 switch (element)
                 {
-                    case Arc2D element2:
-                        points.AddRange(element2.ToPolyline2D(pointsCount).Points);
+                    case Arc2D arc:
+                        points.AddRange(arc.ToPolyline2D(pointsCount).Points);
                         break;
                     case Point2D point:
                         points.Add(point);
