@@ -266,13 +266,13 @@ public static class MaximumRectangleFinder
             return new List<MaximumRectangleFinderResult>();
         }
         var orderedByAreaAndDistance = rectangles.OrderByDescending(r => r.Area);
-        var biggestInZone = orderedByAreaAndDistance.First() as MaximumRectangleFinderResult;
+        var biggestInZone = orderedByAreaAndDistance.First();
         var i = 1;
         while (maxStartDistance < matrix.GetRowsCount())
         {
             maxStartDistance = Math.Max(maxStartDistance * i, i - 1);
             biggestInZone = orderedByAreaAndDistance
-            .FirstOrDefault(rectangle => rectangle.FromRow <= maxStartDistance) as MaximumRectangleFinderResult;
+            .FirstOrDefault(rectangle => rectangle.FromRow <= maxStartDistance);
             if(biggestInZone != null)
             {
                 break;
