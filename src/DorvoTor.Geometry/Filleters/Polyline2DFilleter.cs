@@ -91,9 +91,7 @@ namespace DorvoTor.Geometry.Filleters
 
         public static double RadiansToDegrees(double radians)
         {
-            var anglesDegree = radians * (180.0 / System.Math.PI);
-
-            return anglesDegree;
+            return radians * (180.0 / System.Math.PI);
         }
     }
 }

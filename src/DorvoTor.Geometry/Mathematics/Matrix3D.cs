@@ -394,7 +394,7 @@ public struct Matrix3D
     /// <returns>True if the matrix describes a simple translation.</returns>
     public bool IsTranslationOnly()
     {
-        var result =  M[0, 0] == 1 
+        return M[0, 0] == 1 
                && M[0, 1] == 0 
                && M[0, 2] == 0 
                && M[1, 0] == 0 
@@ -406,7 +406,6 @@ public struct Matrix3D
                && M[3, 0] == 0 
                && M[3, 1] == 0 
                && M[3, 2] == 0;
-        return result;
     }
 
     /// <summary>

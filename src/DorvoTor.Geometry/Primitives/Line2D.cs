@@ -95,8 +95,7 @@ namespace DorvoTor.Geometry.Primitives
             var dir = End - Start;
             dir.Normalize();
             var p = ClosestParamHelper(point, dir);
-            var closest = Start + dir * p;
-            return closest;
+            return Start + dir * p;
         }
         private readonly double ClosestParamHelper(Point2D point, Vector2D normalizedDirection)
         {
