@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using DorvoTor.Geometry.Converters;
 using DorvoTor.Geometry.Interfaces;
 using DorvoTor.Geometry.Mathematics;
@@ -115,7 +116,7 @@ namespace DorvoTor.Geometry.Primitives
 
         public readonly bool Equals(Point3D other)
         {
-            return IsDuplicate(other, 0.001);
+            return IsDuplicate(other, Constants.PRECISE_TOLERANCE);
         }
 
         public override readonly bool Equals(object obj)
