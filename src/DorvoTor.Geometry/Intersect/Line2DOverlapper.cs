@@ -47,10 +47,10 @@ internal class Line2DOverlapper
 
         var lineDirection = _lineA.GetLineDirection(_angleTolernace);
 
-        var relationToLine1 = CalculatePointLineRelationship(_lineA, lineDirection, _lineB.Start, _distanceFromLineTolerance);
-        var relationToLine2 = CalculatePointLineRelationship(_lineA, lineDirection, _lineB.End, _distanceFromLineTolerance);
+        var startRelationToLine = CalculatePointLineRelationship(_lineA, lineDirection, _lineB.Start, _distanceFromLineTolerance);
+        var endRelationToLine = CalculatePointLineRelationship(_lineA, lineDirection, _lineB.End, _distanceFromLineTolerance);
 
-        var endPoints = DiscoverEndPoints(_lineA, _lineB, relationToLine1, relationToLine2, _distanceFromLineTolerance);
+        var endPoints = DiscoverEndPoints(_lineA, _lineB, startRelationToLine, endRelationToLine, _distanceFromLineTolerance);
 
         var overlaps = CreateSegmentsOnBothLines(endPoints);
         if (!overlaps.lineB.IsValid || !overlaps.lineA.IsValid)
