@@ -675,7 +675,7 @@ public static class PointMatrixExtensions
         {
             if (pts.GetColumn(i).Any(o => o.IsValid))
             {
-                top = i;
+                left = i;
                 break;
             }
         }
@@ -694,7 +694,7 @@ public static class PointMatrixExtensions
         {
             if (pts.GetRow(i).Any(o => o.IsValid))
             {
-                left = i;
+                top = i;
                 break;
             }
         }
@@ -708,7 +708,7 @@ public static class PointMatrixExtensions
             }
         }
 
-        return pts.Trim(left, top, bottom, right);
+        return pts.Trim(top, left, bottom, right);
     }
 
 
@@ -791,8 +791,8 @@ public static class PointMatrixExtensions
         }
 
         Point3d corner = pts[0, 0];
-        Point3d xRef = pts[1, 0];
-        Point3d yRef = pts[0, 1];
+        Point3d yRef = pts[1, 0];
+        Point3d xRef = pts[0, 1];
         if (!corner.IsValid || !xRef.IsValid || !yRef.IsValid)
         {
             int colCount = pts.GetColumnsCount();
@@ -807,13 +807,13 @@ public static class PointMatrixExtensions
                     {
                         continue;
                     }
-                    xRef = pts[rowIdx + 1, colIdx];
-                    if (!xRef.IsValid)
+                    yRef = pts[rowIdx + 1, colIdx];
+                    if (!yRef.IsValid)
                     {
                         continue;
                     }
-                    yRef = pts[rowIdx, colIdx + 1];
-                    if (!yRef.IsValid)
+                    xRef = pts[rowIdx, colIdx + 1];
+                    if (!xRef.IsValid)
                     {
                         continue;
                     }
@@ -833,7 +833,7 @@ public static class PointMatrixExtensions
             return false;
         }
 
-        plane = new Plane(corner, yRef, xRef);
+        plane = new Plane(corner, xRef, yRef);
         return plane.IsValid;
     }
 
