@@ -17,17 +17,17 @@ public static class BoundingBoxExtensions {
         var corners = boundingBox.GetCorners();
         var ptsBottom = PopulatePtsGridOnRectangle(corners[0], corners[1], corners[3], countX, countY);
         var height = corners[4] - corners[0];
-        var pts2 = ptsBottom.Select(o => o + height);
+        var ptsTop = ptsBottom.Select(o => o + height);
         var ptsLeft = PopulatePtsGridOnRectangle(corners[0], corners[1], corners[4], countX, countZ);
         var lenY = corners[3] - corners[0];
-        var pts3 = ptsLeft.Select(o => o + lenY);
+        var ptsRight = ptsLeft.Select(o => o + lenY);
         var ptsFront = PopulatePtsGridOnRectangle(corners[0], corners[3], corners[4], countY, countZ);
         var lenX = corners[1] - corners[0];
-        var pts4 = ptsFront.Select(o => o + lenX);
+        var ptsBack = ptsFront.Select(o => o + lenX);
         if (includeBottom) {
-            return ptsBottom.Concat(pts2).Concat(ptsLeft).Concat(pts3).Concat(ptsFront).Concat(pts4).ToList();
+            return ptsBottom.Concat(ptsTop).Concat(ptsLeft).Concat(ptsRight).Concat(ptsFront).Concat(ptsBack).ToList();
         } else {
-            return pts2.Concat(ptsLeft).Concat(pts3).Concat(ptsFront).Concat(pts4).ToList();
+            return ptsTop.Concat(ptsLeft).Concat(ptsRight).Concat(ptsFront).Concat(ptsBack).ToList();
         }
     }
 

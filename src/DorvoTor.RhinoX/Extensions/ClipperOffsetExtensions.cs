@@ -50,14 +50,14 @@ public static class ClipperOffsetExtensions
 
     public static PathD ToPathD(this Polyline polyline) 
     { 
-        PathD polylinePath64 = new PathD();
+        PathD polylinePathD = new PathD();
 
         foreach (Point3d point in polyline)
         {
-            polylinePath64.Add(new PointD(point.X, point.Y));
+            polylinePathD.Add(new PointD(point.X, point.Y));
         }
 
-        return polylinePath64;
+        return polylinePathD;
     }
 
     public static Polyline ToClosedPolyline(this Path64 path64)
@@ -76,9 +76,9 @@ public static class ClipperOffsetExtensions
     public static Polyline ToClosedPolyline(this PathD pathD)
     {
         List<Point3d> vertices = new List<Point3d>();
-        foreach (PointD pt64 in pathD)
+        foreach (PointD ptD in pathD)
         {
-            vertices.Add(new Point3d(pt64.x, pt64.y, 0));
+            vertices.Add(new Point3d(ptD.x, ptD.y, 0));
         }
 
         vertices.Add(new Point3d(pathD[0].x, pathD[0].y, 0));

@@ -85,9 +85,9 @@ public static class CurveExtensions
             }
         }
 
-        var x = Rhino.Geometry.Intersect.Intersection.CurveCurve(referenceClosedCurve, baseCurve, 0.001, 0.001);
+        var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(referenceClosedCurve, baseCurve, 0.001, 0.001);
 
-        if (x.Count > 0)
+        if (intersections.Count > 0)
         {
             return true;
         }
@@ -170,18 +170,18 @@ public static class CurveExtensions
 
     public static Curve RemoveSegment(this Curve curve, int firstOrLast)
     {
-        var newCurve = curve.DuplicateSegments().ToList();
-        if (newCurve.Count == 1)
+        var segments = curve.DuplicateSegments().ToList();
+        if (segments.Count == 1)
         {
             //Removing the only segment
             return null;
         }
 
-        int i = (firstOrLast == 0) ? 0 : newCurve.Count - 1;
+        int i = (firstOrLast == 0) ? 0 : segments.Count - 1;
 
-        newCurve.RemoveAt(i);
+        segments.RemoveAt(i);
 
-        return Curve.JoinCurves(newCurve, 0.001).First();
+        return Curve.JoinCurves(segments, 0.001).First();
     }
 
     public static Curve[] ExplodeCurveWithCurves(this Curve curve, IEnumerable<Curve> exploders)
@@ -576,7 +576,7 @@ public static class CurveExtensions
 
         Point3d ptt = box.GetCorners()[0] + xVec / 2 + yVec / 2;
 
-        Point3d closestPoint = new();
+        Point3d farthestPoint = new();
         double maxDistance = 0;
         for (int i = 0; i < xDivCount; i++)
         {
@@ -586,12 +586,12 @@ public static class CurveExtensions
 
                 if (region.Contains(registerPt, plane, 0.001) == PointContainment.Inside)
                 {
-                    region.ClosestPoint(registerPt, out double point01);
-                    double distance = region.PointAt(point01).DistanceTo(registerPt);
+                    region.ClosestPoint(registerPt, out double t);
+                    double distance = region.PointAt(t).DistanceTo(registerPt);
                     if (distance > maxDistance)
                     {
                         maxDistance = distance;
-                        closestPoint = registerPt;
+                        farthestPoint = registerPt;
                     }
                 }
             }
@@ -600,14 +600,14 @@ public static class CurveExtensions
         var boundingBoxCenter = box.Center;
         if (region.Contains(boundingBoxCenter, plane, 0.1) == PointContainment.Inside)
         {
-            region.ClosestPoint(boundingBoxCenter, out double point1);
-            var distanceFromCurve = region.PointAt(point1).DistanceTo(boundingBoxCenter);
+            region.ClosestPoint(boundingBoxCenter, out double t);
+            var distanceFromCurve = region.PointAt(t).DistanceTo(boundingBoxCenter);
             if (distanceFromCurve >= maxDistance)
             {
-                closestPoint = boundingBoxCenter;
+                farthestPoint = boundingBoxCenter;
             }
         }
-        return closestPoint;
+        return farthestPoint;
     }
 
     public static CurveEnd AnalyzeConnectedSides(this Curve curve, IEnumerable<Curve> network)
@@ -774,10 +774,10 @@ public static class CurveExtensions
     {
         List<Curve> output = new List<Curve>();
 
-        var start = curve.Domain.T1;
+        var end = curve.Domain.T1;
         var first = curve.Domain.T0;
 
-        while (curve.GetNextDiscontinuity(Continuity.Gsmooth_continuous, first, start, 1, 0.001, out var next))
+        while (curve.GetNextDiscontinuity(Continuity.Gsmooth_continuous, first, end, 1, 0.001, out var next))
         {
             var c = curve.Trim(first, next);
             if (c != null) output.Add(c);
@@ -785,9 +785,9 @@ public static class CurveExtensions
             first = next;
         }
 
-        if (first != start)
+        if (first != end)
         {
-            var c = curve.Trim(first, start);
+            var c = curve.Trim(first, end);
             if (c != null) output.Add(c);
         }
 

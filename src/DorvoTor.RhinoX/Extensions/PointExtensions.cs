@@ -114,18 +114,18 @@ namespace DorvoTor.RhinoX.Extensions
 
         public static Polyline FindPolyline(List<Point3d> pts, bool isClosed)
         {
-            List<Point3d> stubImage = new List<Point3d>(pts);
+            List<Point3d> remainingPts = new List<Point3d>(pts);
             List<Point3d> outlinePts = new List<Point3d>() { pts[0] };
-            stubImage.RemoveAt(0);
+            remainingPts.RemoveAt(0);
 
             // Repeat one less time since the starting point was predefined
             for (int i = 0; i < (pts.Count - 1); i++)
             {
-                var closestPoint = outlinePts.Last().GetClosestPointWithIndex(stubImage);
+                var closestPoint = outlinePts.Last().GetClosestPointWithIndex(remainingPts);
                 var point = closestPoint.point;
                 var index = closestPoint.index;
 
-                stubImage.RemoveAt(index);
+                remainingPts.RemoveAt(index);
 
                 outlinePts.Add(point);
             }

@@ -17,10 +17,10 @@ namespace DorvoTor.RhinoX.Extensions
                 );
 
             //convert result to Rhino
-            var rotation = result.Item1.ToTransform();
-            var mirror = result.Item2.ToTransform();
+            var toCenter = result.Item1.ToTransform();
+            var back = result.Item2.ToTransform();
 
-            return (rotation, mirror);
+            return (toCenter, back);
         }
 
     }

@@ -17,8 +17,8 @@ public static class Compressors {
         return compressed.ToBase64String();
     }
 
-    public static string CompressToDraco(this Mesh mesh, bool mapZtoY) {
-        var transformedMesh = mapZtoY ? mesh.MapYtoZ() : mesh;
+    public static string CompressToDraco(this Mesh mesh, bool mapYtoZ) {
+        var transformedMesh = mapYtoZ ? mesh.MapYtoZ() : mesh;
         return transformedMesh?.CompressToDraco() ?? "";
     }
 }
