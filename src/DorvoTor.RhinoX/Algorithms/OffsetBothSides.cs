@@ -114,13 +114,13 @@ namespace DorvoTor.RhinoX.Algorithms
       if (segments.Count > 1)
       {
         int last = segments.Count - 1;
-        Curve beforeLast = segments[last];
-        Curve beforeBeforeLast = segments[last - 1];
+        Curve lastSegment = segments[last];
+        Curve beforeLast = segments[last - 1];
 
-        Vector3d beforeLastVector = beforeLast.PointAtEnd - beforeLast.PointAtStart;
-        Vector3d beforeBeforeLastVector = beforeBeforeLast.PointAtStart - beforeBeforeLast.PointAtEnd;
-        secondAngle = Vector3d.VectorAngle(beforeLastVector, beforeBeforeLastVector);
-        lastEdgeDistance = GetDistanceFromCorridor(beforeLast.GetLength(), secondAngle);
+        Vector3d lastSegmentVector = lastSegment.PointAtEnd - lastSegment.PointAtStart;
+        Vector3d beforeLastVector = beforeLast.PointAtStart - beforeLast.PointAtEnd;
+        secondAngle = Vector3d.VectorAngle(lastSegmentVector, beforeLastVector);
+        lastEdgeDistance = GetDistanceFromCorridor(lastSegment.GetLength(), secondAngle);
 
         if (lastEdgeDistance < GetMinOffsetDistance(offsetDistance, secondAngle))
         {

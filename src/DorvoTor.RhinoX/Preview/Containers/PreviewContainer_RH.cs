@@ -346,7 +346,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
         model.Settings.ModelAbsoluteTolerance = 0.001;
         System.Drawing.Color specular = System.Drawing.Color.FromArgb(255, 255, 255);
         System.Drawing.Color emission = System.Drawing.Color.FromArgb(0, 0, 0);
-        int ambientValueUInt32 = 0;
+        int transparencyValue = 0;
         int shineValue = 0;
         int materialIndex = 0;
 
@@ -358,7 +358,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
             var material = new Rhino.DocObjects.Material();
             material.DiffuseColor = preview.DisplayMaterial.Diffuse; // 1) Diffuse Color
             material.EmissionColor = emission;                       // 2) Emission Color
-            material.Transparency = ambientValueUInt32;              // 3) Transparency Value 
+            material.Transparency = transparencyValue;              // 3) Transparency Value 
             material.Shine = shineValue;                              // 4) Shine Value
             material.SpecularColor = specular;                        // 5) Specular Color;
 
@@ -384,7 +384,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
                 var material = new Rhino.DocObjects.Material();
                 material.DiffuseColor = preview.Color;                     // 1) Diffuse Color
                 material.EmissionColor = emission;                       // 2) Emission Color
-                material.Transparency = ambientValueUInt32;              // 3) Transparency Value 
+                material.Transparency = transparencyValue;              // 3) Transparency Value 
                 material.Shine = shineValue;                              // 4) Shine Value
                 material.SpecularColor = specular;                        // 5) Specular Color;
 
@@ -409,7 +409,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
             var material = new Rhino.DocObjects.Material();
             material.DiffuseColor = preview.Material.FillColor.ToColor(); // 1) Diffuse Color
             material.EmissionColor = emission;                       // 2) Emission Color
-            material.Transparency = ambientValueUInt32;              // 3) Transparency Value 
+            material.Transparency = transparencyValue;              // 3) Transparency Value 
             material.Shine = shineValue;                              // 4) Shine Value
             material.SpecularColor = specular;                        // 5) Specular Color;
 
@@ -447,7 +447,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
         model.ModelAbsoluteTolerance = 0.001;
         System.Drawing.Color specular = System.Drawing.Color.FromArgb(255, 255, 255);
         System.Drawing.Color emission = System.Drawing.Color.FromArgb(0, 0, 0);
-        int ambientValueUInt32 = 0;
+        int transparencyValue = 0;
         int shineValue = 0;
         int materialIndex = 0;
 
@@ -459,7 +459,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
             var material = new Rhino.DocObjects.Material();
             material.DiffuseColor = preview.DisplayMaterial.Diffuse; // 1) Diffuse Color
             material.EmissionColor = emission;                       // 2) Emission Color
-            material.Transparency = ambientValueUInt32;              // 3) Transparency Value 
+            material.Transparency = transparencyValue;              // 3) Transparency Value 
             material.Shine = shineValue;                              // 4) Shine Value
             material.SpecularColor = specular;                        // 5) Specular Color;
 
@@ -485,7 +485,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
                 var material = new Rhino.DocObjects.Material();
                 material.DiffuseColor = preview.Color;                     // 1) Diffuse Color
                 material.EmissionColor = emission;                       // 2) Emission Color
-                material.Transparency = ambientValueUInt32;              // 3) Transparency Value 
+                material.Transparency = transparencyValue;              // 3) Transparency Value 
                 material.Shine = shineValue;                              // 4) Shine Value
                 material.SpecularColor = specular;                        // 5) Specular Color;
 
@@ -510,7 +510,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
             var material = new Rhino.DocObjects.Material();
             material.DiffuseColor = preview.Material.FillColor.ToColor(); // 1) Diffuse Color
             material.EmissionColor = emission;                       // 2) Emission Color
-            material.Transparency = ambientValueUInt32;              // 3) Transparency Value 
+            material.Transparency = transparencyValue;              // 3) Transparency Value 
             material.Shine = shineValue;                              // 4) Shine Value
             material.SpecularColor = specular;                        // 5) Specular Color;
 

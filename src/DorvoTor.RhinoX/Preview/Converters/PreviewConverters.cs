@@ -200,9 +200,9 @@ public static class PreviewConverters
         var outer = hatch2D.Outer.ToRhinoPolyline().ToNurbsCurve();
         var inner = hatch2D.Inner.Select(o => o.ToRhinoPolyline().ToNurbsCurve());
 
-        var mesh = Hatch.Create(Plane.WorldXY, outer, inner, 0, 0, 1);
-        mesh.Translate(Vector3d.ZAxis * hatch2D.Elevation);
-        return mesh;
+        var hatch = Hatch.Create(Plane.WorldXY, outer, inner, 0, 0, 1);
+        hatch.Translate(Vector3d.ZAxis * hatch2D.Elevation);
+        return hatch;
     }
 
     /// <summary>
