@@ -39,7 +39,7 @@ namespace DorvoTor.RhinoX.Algorithms
       pts = TrimInvalidRowsAndColumns(pts);
 
       // Copy matrix and on it bipass all the processed number, in order to be able to go back in case of dead lock
-      var updatedMatrix = (Point3d[,])pts.DeepCopy();
+      var updatedMatrix = pts.DeepCopy();
 
       // Create results collections
       var result = new List<Point3d>();
