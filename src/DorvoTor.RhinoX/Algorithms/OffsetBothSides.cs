@@ -32,9 +32,7 @@ namespace DorvoTor.RhinoX.Algorithms
       var pointBasedOnCurve = preparedCurve.CreatePointsBothSides(plane);
 
       // Give front points and back points
-      var offsetCurves = GetOffsetBothSides(preparedCurve, offsetDistance, plane, pointBasedOnCurve[0], pointBasedOnCurve[1]);
-
-      return offsetCurves;
+      return GetOffsetBothSides(preparedCurve, offsetDistance, plane, pointBasedOnCurve[0], pointBasedOnCurve[1]);
     }
 
     /// <summary>

@@ -434,8 +434,7 @@ public static class CurveExtensions
             return Point3d.Unset;
         }
 
-        var clsPt = searchPoints.OrderBy(o => c.GetClosestDistance(o)).First();
-        return clsPt;
+        return searchPoints.OrderBy(o => c.GetClosestDistance(o)).First();
     }
 
     public static bool IsCoplanar(this Curve c1, Curve c2)

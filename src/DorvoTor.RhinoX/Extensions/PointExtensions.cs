@@ -135,9 +135,7 @@ namespace DorvoTor.RhinoX.Extensions
                 outlinePts.Add(pts[0]);
             }
 
-            var pLine = new Polyline(outlinePts);
-
-            return pLine;
+            return new Polyline(outlinePts);
         }
 
         public static int GetValidPointsCount(this Point3d[] pts)

@@ -31,8 +31,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             var bboxCenterOffset = new Vector3d(DisplaySize, DisplaySize, DisplaySize);
             var bboxMin = Plane.Origin - bboxCenterOffset;
             var bboxMax = Plane.Origin + bboxCenterOffset;
-            var bbox = new BoundingBox(bboxMin, bboxMax);
-            return bbox;
+            return new BoundingBox(bboxMin, bboxMax);
         }
         public void Preview(DrawEventArgs e)
         {

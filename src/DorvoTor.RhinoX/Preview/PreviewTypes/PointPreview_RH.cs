@@ -49,8 +49,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
             var bboxCenterOffset = new Vector3d(5, 5, 5);
             var bboxMin = Location - bboxCenterOffset;
             var bboxMax = Location + bboxCenterOffset;
-            var bbox = new BoundingBox(bboxMin, bboxMax);
-            return bbox;
+            return new BoundingBox(bboxMin, bboxMax);
         }
 
         public void Preview(DrawEventArgs e)
