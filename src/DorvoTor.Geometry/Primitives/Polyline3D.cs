@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using Newtonsoft.Json;
 using DorvoTor.Common.Interfaces;
 using DorvoTor.Geometry.Converters;
@@ -127,7 +128,7 @@ namespace DorvoTor.Geometry.Primitives
         /// Remove all the points which are on polyine with distance to previous point < minDistanceToNextPoint
         /// </summary>
         /// <param name="minDistanceToNextPoint"></param>
-        public void RemoveDuplicatePoints(double minDistanceToNextPoint = 0.001)
+        public void RemoveDuplicatePoints(double minDistanceToNextPoint = Constants.PRECISE_TOLERANCE)
         {
             if (Points == null || Points.Count < 2)
                 return;
