@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using DorvoTor.RhinoX.Extensions;
 using Rhino.Geometry;
 using System;
@@ -132,7 +133,7 @@ namespace DorvoTor.RhinoX.Algorithms
         return initialSegments.OrderByDescending(o => o.GetLength()).First();
       }
 
-      return Curve.JoinCurves(segments, 0.001).FirstOrDefault();
+      return Curve.JoinCurves(segments, Constants.PRECISE_TOLERANCE).FirstOrDefault();
     }
 
     /// <summary>
@@ -196,8 +197,8 @@ namespace DorvoTor.RhinoX.Algorithms
 
       if (curve.IsClosed)
       {
-        var offset1 = curve.Offset(offsetDirection1, plane.Normal, offsetDistance, 0.001, 0.1, false, CurveOffsetCornerStyle.Sharp, CurveOffsetEndStyle.Flat);
-        var offset2 = curve.Offset(offsetDirection2, plane.Normal, offsetDistance, 0.001, 0.1, false, CurveOffsetCornerStyle.Sharp, CurveOffsetEndStyle.Flat);
+        var offset1 = curve.Offset(offsetDirection1, plane.Normal, offsetDistance, Constants.PRECISE_TOLERANCE, 0.1, false, CurveOffsetCornerStyle.Sharp, CurveOffsetEndStyle.Flat);
+        var offset2 = curve.Offset(offsetDirection2, plane.Normal, offsetDistance, Constants.PRECISE_TOLERANCE, 0.1, false, CurveOffsetCornerStyle.Sharp, CurveOffsetEndStyle.Flat);
         if (offset1 == null || offset2 == null)
         {
           Rhino.RhinoApp.WriteLine("Offset distance is too big or too small.");
@@ -208,15 +209,15 @@ namespace DorvoTor.RhinoX.Algorithms
       }
       else
       {
-        var offset1 = curve.Offset(offsetDirection1, plane.Normal, offsetDistance, 0.001, 0.1, false, CurveOffsetCornerStyle.Sharp, CurveOffsetEndStyle.None);
-        var offset2 = curve.Offset(offsetDirection2, plane.Normal, offsetDistance, 0.001, 0.1, false, CurveOffsetCornerStyle.Sharp, CurveOffsetEndStyle.None);
+        var offset1 = curve.Offset(offsetDirection1, plane.Normal, offsetDistance, Constants.PRECISE_TOLERANCE, 0.1, false, CurveOffsetCornerStyle.Sharp, CurveOffsetEndStyle.None);
+        var offset2 = curve.Offset(offsetDirection2, plane.Normal, offsetDistance, Constants.PRECISE_TOLERANCE, 0.1, false, CurveOffsetCornerStyle.Sharp, CurveOffsetEndStyle.None);
         if (offset1 == null || offset2 == null)
         {
           Rhino.RhinoApp.WriteLine("Offset distance is too big or too small.");
           return null;
         }
-        var offset1Connected = Curve.JoinCurves(offset1, 0.001, true).FirstOrDefault();
-        var offset2Connected = Curve.JoinCurves(offset2, 0.001, true).FirstOrDefault();
+        var offset1Connected = Curve.JoinCurves(offset1, Constants.PRECISE_TOLERANCE, true).FirstOrDefault();
+        var offset2Connected = Curve.JoinCurves(offset2, Constants.PRECISE_TOLERANCE, true).FirstOrDefault();
 
         var closed = Curve.JoinCurves(new List<Curve>
         {
@@ -224,7 +225,7 @@ namespace DorvoTor.RhinoX.Algorithms
           new Line(offset1Connected.PointAtEnd,offset2Connected.PointAtEnd).ToNurbsCurve(),
           offset2Connected,
           new Line(offset1Connected.PointAtStart,offset2Connected.PointAtStart).ToNurbsCurve()
-        }, 0.001);
+        }, Constants.PRECISE_TOLERANCE);
         result.AddRange(closed);
       }
 

@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using Rhino;
 using Rhino.Geometry;
 using System;
@@ -22,7 +23,7 @@ public static class BrepExtensions
             if (surface.FrameAt(surface.Domain(0).Mid, surface.Domain(1).Mid, out var plane))
             {
                 var gridForFace = surface.PopulateGridPoints(gridSize)
-                    .Where(pt => brep.GetDistanceTo(pt) < 0.001).ToList();
+                    .Where(pt => brep.GetDistanceTo(pt) < Constants.PRECISE_TOLERANCE).ToList();
                 resultList.AddRange(gridForFace);
             }
         }
@@ -56,7 +57,7 @@ public static class BrepExtensions
             {
                 var u = uInterval.Min + (i * uSpan);
                 var v = vInterval.Min + (j * vSpan);
-                if (newBrep.IsPointOnFace(u, v, 0.01) == PointFaceRelation.Interior)
+                if (newBrep.IsPointOnFace(u, v, Constants.TOLERANCE_MID) == PointFaceRelation.Interior)
                 {
                     return newBrep.PointAt(u, v);
                 }

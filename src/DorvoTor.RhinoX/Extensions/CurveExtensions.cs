@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using DorvoTor.Geometry.Converters;
 using Rhino;
 using Rhino.Geometry;
@@ -24,12 +25,12 @@ public static class CurveExtensions
 
     public static bool IsOverlapping(this Curve curve1, Curve curve2)
     {
-        var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curve1, curve2, 0.001, 0.001);
+        var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curve1, curve2, Constants.PRECISE_TOLERANCE, Constants.PRECISE_TOLERANCE);
         return intersections.Any(o => o.IsOverlap);
     }
     public static bool IsIntersecting(this Curve curve1, Curve curve2)
     {
-        var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curve1, curve2, 0.001, 0.001);
+        var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curve1, curve2, Constants.PRECISE_TOLERANCE, Constants.PRECISE_TOLERANCE);
         return intersections.Any(o => o.IsPoint);
     }
     public static bool IsIntersecting(this Curve curve1, IEnumerable<Curve> curves)
@@ -38,7 +39,7 @@ public static class CurveExtensions
     }
     public static bool IsIntersectingOrOverlapping(this Curve curve1, Curve curve2)
     {
-        var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curve1, curve2, 0.001, 0.001);
+        var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curve1, curve2, Constants.PRECISE_TOLERANCE, Constants.PRECISE_TOLERANCE);
         return intersections.Count > 0;
     }
     public static bool IsIntersectingOrOverlapping(this Curve curve1, IEnumerable<Curve> curves)
@@ -67,7 +68,7 @@ public static class CurveExtensions
 
         foreach (var pt in basePts)
         {
-            if (referenceClosedCurve.Contains(pt, Plane.WorldXY, 0.001) == PointContainment.Inside || referenceClosedCurve.Contains(pt, Plane.WorldXY, 0.001) == PointContainment.Coincident)
+            if (referenceClosedCurve.Contains(pt, Plane.WorldXY, Constants.PRECISE_TOLERANCE) == PointContainment.Inside || referenceClosedCurve.Contains(pt, Plane.WorldXY, Constants.PRECISE_TOLERANCE) == PointContainment.Coincident)
             {
                 return true;
             }
@@ -75,17 +76,17 @@ public static class CurveExtensions
 
         foreach (var pt in refrePts)
         {
-            if (baseCurve.IsClosed && baseCurve.Contains(pt, Plane.WorldXY, 0.001) == PointContainment.Inside)
+            if (baseCurve.IsClosed && baseCurve.Contains(pt, Plane.WorldXY, Constants.PRECISE_TOLERANCE) == PointContainment.Inside)
             {
                 return true;
             }
-            else if (baseCurve.Contains(pt, Plane.WorldXY, 0.001) == PointContainment.Coincident)
+            else if (baseCurve.Contains(pt, Plane.WorldXY, Constants.PRECISE_TOLERANCE) == PointContainment.Coincident)
             {
                 return true;
             }
         }
 
-        var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(referenceClosedCurve, baseCurve, 0.001, 0.001);
+        var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(referenceClosedCurve, baseCurve, Constants.PRECISE_TOLERANCE, Constants.PRECISE_TOLERANCE);
 
         if (intersections.Count > 0)
         {
@@ -181,7 +182,7 @@ public static class CurveExtensions
 
         segments.RemoveAt(i);
 
-        return Curve.JoinCurves(segments, 0.001).First();
+        return Curve.JoinCurves(segments, Constants.PRECISE_TOLERANCE).First();
     }
 
     public static Curve[] ExplodeCurveWithCurves(this Curve curve, IEnumerable<Curve> exploders)
@@ -205,7 +206,7 @@ public static class CurveExtensions
 
         foreach (var exploder in exploders)
         {
-            var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curveToExplode, exploder, 0.001, 0.001);
+            var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curveToExplode, exploder, Constants.PRECISE_TOLERANCE, Constants.PRECISE_TOLERANCE);
 
             foreach (var intersection in intersections)
             {
@@ -237,8 +238,8 @@ public static class CurveExtensions
 
     public static CurveEnd GetConnectivity(this Curve curve, IEnumerable<Curve> surroundingNetwork)
     {
-        var startConnected = surroundingNetwork.Any(o => o.GetClosestDistance(curve.PointAtStart) < 0.001);
-        var endConnected = surroundingNetwork.Any(o => o.GetClosestDistance(curve.PointAtEnd) < 0.001);
+        var startConnected = surroundingNetwork.Any(o => o.GetClosestDistance(curve.PointAtStart) < Constants.PRECISE_TOLERANCE);
+        var endConnected = surroundingNetwork.Any(o => o.GetClosestDistance(curve.PointAtEnd) < Constants.PRECISE_TOLERANCE);
 
         if (endConnected && startConnected)
         {
@@ -265,7 +266,7 @@ public static class CurveExtensions
             var otherCurves = new List<Curve>(selfIntersectionFree);
             otherCurves.RemoveAt(i);
 
-            var ts = otherCurves.SelectMany(otherCurve => Rhino.Geometry.Intersect.Intersection.CurveCurve(curve, otherCurve, 0.001, 0.001).Select(o => o.ParameterA));
+            var ts = otherCurves.SelectMany(otherCurve => Rhino.Geometry.Intersect.Intersection.CurveCurve(curve, otherCurve, Constants.PRECISE_TOLERANCE, Constants.PRECISE_TOLERANCE).Select(o => o.ParameterA));
 
             if (ts.Any() == false)
             {
@@ -279,7 +280,7 @@ public static class CurveExtensions
     {
         return segmetns.SelectMany(curve =>
         {
-            var selfIntersection = Rhino.Geometry.Intersect.Intersection.CurveSelf(curve, 0.001);
+            var selfIntersection = Rhino.Geometry.Intersect.Intersection.CurveSelf(curve, Constants.PRECISE_TOLERANCE);
             if (selfIntersection.Any() == false)
             {
                 return new Curve[] { curve };
@@ -318,7 +319,7 @@ public static class CurveExtensions
             Curve crv0 = segs[i];
             Curve crv1 = segs[endingIndex];
 
-            var jointPoint = ((PolylineCurve)Curve.JoinCurves(new List<Curve>() { crv0, crv1 }, 0.001)[0]).Point(1);
+            var jointPoint = ((PolylineCurve)Curve.JoinCurves(new List<Curve>() { crv0, crv1 }, Constants.PRECISE_TOLERANCE)[0]).Point(1);
 
             Vector3d v0 = crv0.PointAtStart - crv0.PointAtEnd;
             Vector3d v1 = crv1.PointAtEnd - crv1.PointAtStart;
@@ -447,7 +448,7 @@ public static class CurveExtensions
 
         var isParallel = p1.Normal.IsParallelTo(p2.Normal) != 0;
 
-        var isCoPlanar = Math.Abs(p1.DistanceTo(p2.Origin)) < 0.001;
+        var isCoPlanar = Math.Abs(p1.DistanceTo(p2.Origin)) < Constants.PRECISE_TOLERANCE;
 
         return isParallel && isCoPlanar;
     }
@@ -485,9 +486,9 @@ public static class CurveExtensions
     {
         if (curves == null) return null;
 
-        var joined = Curve.JoinCurves(curves, 0.001);
+        var joined = Curve.JoinCurves(curves, Constants.PRECISE_TOLERANCE);
         return joined
-            .Select(o => o.Simplify(CurveSimplifyOptions.All, 0.1, 0.1) ?? o)
+            .Select(o => o.Simplify(CurveSimplifyOptions.All, Constants.TOLERANCE_LOW_PRECISSION, 0.1) ?? o)
             .SelectMany(o => o.DuplicateSegments())
             .ToList();
     }
@@ -496,16 +497,16 @@ public static class CurveExtensions
     {
         if (curves == null) return null;
 
-        var joined = Curve.JoinCurves(curves, 0.001);
+        var joined = Curve.JoinCurves(curves, Constants.PRECISE_TOLERANCE);
         return joined
-            .Select(o => o.Simplify(CurveSimplifyOptions.All, 0.1, 0.1) ?? o)
+            .Select(o => o.Simplify(CurveSimplifyOptions.All, Constants.TOLERANCE_LOW_PRECISSION, 0.1) ?? o)
             .SelectMany(o => o.DuplicateSegments())
             .ToList();
     }
 
     public static Curve SimplifyColeanerSegments(this Curve c)
     {
-        return c.Simplify(CurveSimplifyOptions.All, 0.001, 0.001) ?? c;
+        return c.Simplify(CurveSimplifyOptions.All, Constants.PRECISE_TOLERANCE, 0.001) ?? c;
     }
 
     public static List<Point3d> GetPoints(this Curve c)
@@ -583,7 +584,7 @@ public static class CurveExtensions
             {
                 var registerPt = ptt + xVec * i + yVec * j;
 
-                if (region.Contains(registerPt, plane, 0.001) == PointContainment.Inside)
+                if (region.Contains(registerPt, plane, Constants.PRECISE_TOLERANCE) == PointContainment.Inside)
                 {
                     region.ClosestPoint(registerPt, out double t);
                     double distance = region.PointAt(t).DistanceTo(registerPt);
@@ -597,7 +598,7 @@ public static class CurveExtensions
         }
 
         var boundingBoxCenter = box.Center;
-        if (region.Contains(boundingBoxCenter, plane, 0.1) == PointContainment.Inside)
+        if (region.Contains(boundingBoxCenter, plane, Constants.TOLERANCE_LOW_PRECISSION) == PointContainment.Inside)
         {
             region.ClosestPoint(boundingBoxCenter, out double t);
             var distanceFromCurve = region.PointAt(t).DistanceTo(boundingBoxCenter);
@@ -622,7 +623,7 @@ public static class CurveExtensions
 
     static bool IsConnected(this Point3d testPt, IEnumerable<Curve> curves)
     {
-        double tolerance = 0.1;
+        double tolerance = Constants.TOLERANCE_LOW_PRECISSION;
 
         var p = testPt.GetClosestPoint(curves);
         if (p.DistanceTo(testPt) <= tolerance) return true;
@@ -675,7 +676,7 @@ public static class CurveExtensions
                 throw new Exception("All trimmers must be valid, closed curves");
             }
 
-            var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curve, trimmer, 0.001, 0.001);
+            var intersections = Rhino.Geometry.Intersect.Intersection.CurveCurve(curve, trimmer, Constants.PRECISE_TOLERANCE, Constants.PRECISE_TOLERANCE);
 
             foreach (var intersection in intersections)
             {
@@ -690,11 +691,11 @@ public static class CurveExtensions
 
         List<Curve> output = new();
 
-        var trimmerBreps = Brep.CreatePlanarBreps(trimmers, 0.001);
+        var trimmerBreps = Brep.CreatePlanarBreps(trimmers, Constants.PRECISE_TOLERANCE);
 
         foreach (Curve split in curveSplits)
         {
-            var isTrim = trimmerBreps.Any(trimmer => trimmer.GetDistanceTo(split.GetMidPoint()) <= 0.001);
+            var isTrim = trimmerBreps.Any(trimmer => trimmer.GetDistanceTo(split.GetMidPoint()) <= Constants.PRECISE_TOLERANCE);
             if (isTrim && style == TrimStyle.TrimOutside) output.Add(split);
             else if (isTrim == false && style == TrimStyle.TrimInside) output.Add(split);
         }
@@ -736,7 +737,7 @@ public static class CurveExtensions
 
         if (capBoottom)
         {
-            var bottomBreps = Brep.CreatePlanarBreps(curve, 0.01);
+            var bottomBreps = Brep.CreatePlanarBreps(curve, Constants.TOLERANCE_MID);
             foreach (var bottom in bottomBreps)
             {
                 bottom.Flip();
@@ -749,7 +750,7 @@ public static class CurveExtensions
             topCurve.Translate(vector);
             topCurve.Reverse();
 
-            var brep = Brep.CreatePlanarBreps(topCurve, 0.01);
+            var brep = Brep.CreatePlanarBreps(topCurve, Constants.TOLERANCE_MID);
             foreach (var bre in brep)
                 extrusion.Append(bre);
         }
@@ -776,7 +777,7 @@ public static class CurveExtensions
         var end = curve.Domain.T1;
         var first = curve.Domain.T0;
 
-        while (curve.GetNextDiscontinuity(Continuity.Gsmooth_continuous, first, end, 1, 0.001, out var next))
+        while (curve.GetNextDiscontinuity(Continuity.Gsmooth_continuous, first, end, 1, Constants.PRECISE_TOLERANCE, out var next))
         {
             var c = curve.Trim(first, next);
             if (c != null) output.Add(c);

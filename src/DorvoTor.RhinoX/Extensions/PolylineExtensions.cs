@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using Clipper2Lib;
 using DorvoTor.RhinoX.Converters;
 using DorvoTor.Geometry.Primitives;
@@ -136,7 +137,7 @@ namespace DorvoTor.RhinoX.Extensions
             pathsDInner.Add(planar2.ToPathD());
             var polys = new List<NurbsCurve>(Clipper.Intersect(pathsDOuter, pathsDInner, FillRule.NonZero)
                 .Select(path => path.ToPolylineAndTransform(transformFrom).ToNurbsCurve()));
-            return Brep.CreatePlanarBreps(polys, 0.001);
+            return Brep.CreatePlanarBreps(polys, Constants.PRECISE_TOLERANCE);
         }
 
         public static List<Polyline> Inflate(this Polyline polyline, Plane plane,
@@ -315,7 +316,7 @@ namespace DorvoTor.RhinoX.Extensions
             var index = Enumerable.Range(0, polyline.PointCount - 1)
                 .Select(index => new LineCurve(polyline.Point(index), polyline.Point(index + 1)))
                 .ToList()
-                .FindIndex(line => line.ClosestPoint(point, out _, Math.Pow(0.001, 2)));
+                .FindIndex(line => line.ClosestPoint(point, out _, Math.Pow(Constants.PRECISE_TOLERANCE, 2)));
             
             if (index == -1)
             {
@@ -331,8 +332,8 @@ namespace DorvoTor.RhinoX.Extensions
             var pointsAfter = Enumerable.Range(index, polyline.PointCount - index).Select(i => polyline.Point(i)).ToList();
             if (pointsBefore.Count > 0)
             {
-                if (pointsBefore.Last().DistanceTo(point) < Math.Pow(0.001, 2) ||
-                    pointsAfter.First().DistanceTo(point) < Math.Pow(0.001, 2))
+                if (pointsBefore.Last().DistanceTo(point) < Math.Pow(Constants.PRECISE_TOLERANCE, 2) ||
+                    pointsAfter.First().DistanceTo(point) < Math.Pow(Constants.PRECISE_TOLERANCE, 2))
                 {
                     return polyline;
                 }
@@ -369,15 +370,15 @@ namespace DorvoTor.RhinoX.Extensions
         public static PolylineCurve GetSubPolylineBetween(this PolylineCurve polyline,
             Point3d point1, Point3d point2)
         {
-            if (polyline.GetLength() < Math.Pow(0.001, 2))
+            if (polyline.GetLength() < Math.Pow(Constants.PRECISE_TOLERANCE, 2))
             {
                 return new PolylineCurve();
             }
             var lines = Enumerable.Range(0, polyline.PointCount - 1)
                 .Select(index => new LineCurve(polyline.Point(index), polyline.Point(index + 1)))
                 .ToList();
-            var index1 = lines.FindIndex(line => line.ClosestPoint(point1, out _, 0.001));
-            var index2 = lines.FindIndex(line => line.ClosestPoint(point2, out _, 0.001));
+            var index1 = lines.FindIndex(line => line.ClosestPoint(point1, out _, Constants.PRECISE_TOLERANCE));
+            var index2 = lines.FindIndex(line => line.ClosestPoint(point2, out _, Constants.PRECISE_TOLERANCE));
             if (index1 == -1 || index2 == -1)
             {
                 throw new ApplicationException("Both points need to lie on a polyline");
@@ -390,7 +391,7 @@ namespace DorvoTor.RhinoX.Extensions
 
             if (points.Count() > 0)
             {
-                if (points[0].DistanceTo(point1) < 0.001)
+                if (points[0].DistanceTo(point1) < Constants.PRECISE_TOLERANCE)
                 {
                     points.RemoveAt(0);
                 }
@@ -398,7 +399,7 @@ namespace DorvoTor.RhinoX.Extensions
 
             if (points.Count() > 0)
             {
-                if (points[points.Count() - 1].DistanceTo(point2) < 0.001)
+                if (points[points.Count() - 1].DistanceTo(point2) < Constants.PRECISE_TOLERANCE)
                 {
                     points.RemoveAt(points.Count() - 1);
                 }
@@ -437,11 +438,11 @@ namespace DorvoTor.RhinoX.Extensions
             var start = line.PointAtStart;
             var end = line.PointAtEnd;
 
-            if (Math.Abs(end.X - start.X) < 0.001)
+            if (Math.Abs(end.X - start.X) < Constants.PRECISE_TOLERANCE)
             {
                 return new Point3d(end.X, point.Y, 0.0);
             }
-            else if (Math.Abs(end.Y - start.Y) < 0.001)
+            else if (Math.Abs(end.Y - start.Y) < Constants.PRECISE_TOLERANCE)
             {
                 return new Point3d(point.X, end.Y, 0.0);
             }

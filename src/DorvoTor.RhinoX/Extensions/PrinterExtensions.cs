@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using DorvoTor.RhinoX;
 using DorvoTor.RhinoX.Converters;
 using Rhino;
@@ -44,7 +45,7 @@ namespace DorvoTor.RhinoX.Extensions
                 new Point3d(58.5,19.51,0),
                 new Point3d(19.99,41.58,0)
             };
-            Hatch[] leftTriangles = Hatch.Create(new List<Curve>() { thinLeftTriangle.ToNurbsCurve(), thickLeftTriangle.ToNurbsCurve() }, 0, 0.0, 1.0, 0.001);
+            Hatch[] leftTriangles = Hatch.Create(new List<Curve>() { thinLeftTriangle.ToNurbsCurve(), thickLeftTriangle.ToNurbsCurve() }, 0, 0.0, 1.0, Constants.PRECISE_TOLERANCE);
 
 
             Polyline thickRightTriangle = new Polyline()
@@ -66,7 +67,7 @@ namespace DorvoTor.RhinoX.Extensions
                 new Point3d(99.97,43.28,0)
             };
 
-            Hatch[] topTriangle1 = Hatch.Create(new List<Curve>() { thickRightTriangle.ToNurbsCurve(), topTriangle.ToNurbsCurve() }, 0, 0.0, 1.0, 0.001);
+            Hatch[] topTriangle1 = Hatch.Create(new List<Curve>() { thickRightTriangle.ToNurbsCurve(), topTriangle.ToNurbsCurve() }, 0, 0.0, 1.0, Constants.PRECISE_TOLERANCE);
 
             Polyline thinLeftTriangle2 = new Polyline()
             {
@@ -87,7 +88,7 @@ namespace DorvoTor.RhinoX.Extensions
                 new Point3d(58.5,114.61,0)
             };
 
-            Hatch[] firstDarkBlueTriangles = Hatch.Create(new List<Curve>() { thinLeftTriangle2.ToNurbsCurve(), middleDownTriangle1.ToNurbsCurve() }, 0, 0.0, 1.0, 0.001);
+            Hatch[] firstDarkBlueTriangles = Hatch.Create(new List<Curve>() { thinLeftTriangle2.ToNurbsCurve(), middleDownTriangle1.ToNurbsCurve() }, 0, 0.0, 1.0, Constants.PRECISE_TOLERANCE);
 
 
             Polyline leftDarkTriangle = new Polyline()
@@ -107,7 +108,7 @@ namespace DorvoTor.RhinoX.Extensions
                 new Point3d(61.48607,44.146223,0)
             };
 
-            Hatch[] firstMediumTriangles = Hatch.Create(new List<Curve>() { leftDarkTriangle.ToNurbsCurve(), middleTriangle.ToNurbsCurve() }, 0, 0.0, 1.0, 0.001);
+            Hatch[] firstMediumTriangles = Hatch.Create(new List<Curve>() { leftDarkTriangle.ToNurbsCurve(), middleTriangle.ToNurbsCurve() }, 0, 0.0, 1.0, Constants.PRECISE_TOLERANCE);
 
 
             Polyline darkBlueLeft = new Polyline()
@@ -127,7 +128,7 @@ namespace DorvoTor.RhinoX.Extensions
                 new Point3d(58.5,91.69,0)
             };
 
-            Hatch[] secondDarkBlueTriangles = Hatch.Create(new List<Curve>() { darkBlueLeft.ToNurbsCurve(), darkBlueRight.ToNurbsCurve() }, 0, 0.0, 1.0, 0.001);
+            Hatch[] secondDarkBlueTriangles = Hatch.Create(new List<Curve>() { darkBlueLeft.ToNurbsCurve(), darkBlueRight.ToNurbsCurve() }, 0, 0.0, 1.0, Constants.PRECISE_TOLERANCE);
 
 
             Polyline middleDownRightDarkBlue = new Polyline()
@@ -147,7 +148,7 @@ namespace DorvoTor.RhinoX.Extensions
                 new Point3d(79.98,98.89,0)
             };
 
-            Hatch[] thirdDarkBlueTriangles = Hatch.Create(new List<Curve>() { middleDownRightDarkBlue.ToNurbsCurve(), middleRightDarkBlueVertical.ToNurbsCurve() }, 0, 0.0, 1.0, 0.001);
+            Hatch[] thirdDarkBlueTriangles = Hatch.Create(new List<Curve>() { middleDownRightDarkBlue.ToNurbsCurve(), middleRightDarkBlueVertical.ToNurbsCurve() }, 0, 0.0, 1.0, Constants.PRECISE_TOLERANCE);
 
 
             return new List<Hatch[]>

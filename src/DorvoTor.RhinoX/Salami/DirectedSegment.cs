@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using DorvoTor.RhinoX.Extensions;
 using Rhino.Geometry;
 using System;
@@ -70,7 +71,7 @@ namespace DorvoTor.RhinoX.Salami
             {
                 if (Math.Abs(Tangent) > 0.00000001)
                 {
-                    return Math.Abs(StartPoint.X - EndPoint.X) < 0.001;
+                    return Math.Abs(StartPoint.X - EndPoint.X) < Constants.PRECISE_TOLERANCE;
                 }
                 else return false;
             }

@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using System;
 using System.Linq;
 
@@ -15,7 +16,7 @@ namespace DorvoTor.RhinoX.Salami
             this.upperSegment = upperSegment;
             this.lowerSegment = lowerSegment;
 
-            if ((Math.Abs(upperSegment.GetStartX() - lowerSegment.GetEndX()) > 0.001) || (Math.Abs(upperSegment.GetEndX() - lowerSegment.GetStartX()) > 0.001))
+            if ((Math.Abs(upperSegment.GetStartX() - lowerSegment.GetEndX()) > Constants.PRECISE_TOLERANCE) || (Math.Abs(upperSegment.GetEndX() - lowerSegment.GetStartX()) > Constants.PRECISE_TOLERANCE))
             {
                 throw new ApplicationException($"Endparameters of stashed segments have to accordingly coincide. upper: <{upperSegment.GetStartX()}, {upperSegment.GetEndX()}>; lower: <{lowerSegment.GetStartX()}, {lowerSegment.GetEndX()}>");
             }

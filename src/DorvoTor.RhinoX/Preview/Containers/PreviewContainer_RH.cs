@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using System.Collections.Generic;
 using System.Linq;
 using DorvoTor.RhinoX.Preview.PreviewTypes;
@@ -233,7 +234,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
     /// <param name="outer"></param>
     /// <param name="fill"></param>
     public void PreviewHatch(Curve outer, FillMaterial fill) {
-        foreach (var hatch in Hatch.Create(outer, 0,0,0, 0.001)) {
+        foreach (var hatch in Hatch.Create(outer, 0,0,0, Constants.PRECISE_TOLERANCE)) {
             PreviewHatch(hatch, fill);
         }
     }
@@ -244,7 +245,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
     /// <param name="coPlanarBoundaries"></param>
     /// <param name="fill"></param>
     public void PreviewHatch(IEnumerable<Curve> coPlanarBoundaries, FillMaterial fill) {
-        foreach (var hatch in Hatch.Create(coPlanarBoundaries, 0,0,0, 0.01)) {
+        foreach (var hatch in Hatch.Create(coPlanarBoundaries, 0,0,0, Constants.TOLERANCE_MID)) {
             PreviewHatch(hatch, fill);
         }
     }
@@ -343,7 +344,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
     {
         var model = new File3dm();
         model.Settings.ModelUnitSystem = UnitSystem.Centimeters;
-        model.Settings.ModelAbsoluteTolerance = 0.001;
+        model.Settings.ModelAbsoluteTolerance = Constants.PRECISE_TOLERANCE;
         System.Drawing.Color specular = System.Drawing.Color.FromArgb(255, 255, 255);
         System.Drawing.Color emission = System.Drawing.Color.FromArgb(0, 0, 0);
         int transparencyValue = 0;
@@ -444,7 +445,7 @@ public class PreviewContainer_RH : IDeepCopyable<PreviewContainer_RH>
     {
         var model = Rhino.RhinoDoc.CreateHeadless(null);
         model.ModelUnitSystem = UnitSystem.Centimeters;
-        model.ModelAbsoluteTolerance = 0.001;
+        model.ModelAbsoluteTolerance = Constants.PRECISE_TOLERANCE;
         System.Drawing.Color specular = System.Drawing.Color.FromArgb(255, 255, 255);
         System.Drawing.Color emission = System.Drawing.Color.FromArgb(0, 0, 0);
         int transparencyValue = 0;

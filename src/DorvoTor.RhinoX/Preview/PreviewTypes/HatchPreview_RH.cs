@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using DorvoTor.Common.Interfaces;
 using DorvoTor.Geometry.Converters;
 using DorvoTor.Geometry.Preview.Materials;
@@ -30,7 +31,7 @@ namespace DorvoTor.RhinoX.Preview.PreviewTypes
 
         public HatchPreview_RH(Polyline outer, FillMaterial material) : base(outer.ToNurbsCurve(), material.Name, material.FillColor.ToColor())
         {
-            this.Hatch = Hatch.Create(outer.ToPolylineCurve(), 0, 0.0, 1, 0.001)[0];
+            this.Hatch = Hatch.Create(outer.ToPolylineCurve(), 0, 0.0, 1, Constants.PRECISE_TOLERANCE)[0];
             this.BoundaryColor = material.FillColor.ToColor();
             this.Material = material;
         }
