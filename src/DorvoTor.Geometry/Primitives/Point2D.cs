@@ -1,3 +1,4 @@
+using DorvoTor.Common;
 using DorvoTor.Geometry.Converters;
 using DorvoTor.Geometry.Converters.JsonNewtonsoft;
 using DorvoTor.Geometry.Extensions;
@@ -10,7 +11,7 @@ namespace DorvoTor.Geometry.Primitives
     [JsonConverter(typeof(Point2DJsonConverter))]
     public struct Point2D : ITransformable<Point2D>, IReprojectable<Point2D>, IEquatable<Point2D>, IArcCurve2DElement
     {
-        private static readonly double _tolerance = 0.001;
+        private static readonly double _tolerance = Constants.PRECISE_TOLERANCE;
 
         public double X { get; set; }
         public double Y { get; set; }
