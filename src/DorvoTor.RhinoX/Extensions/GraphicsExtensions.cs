@@ -15,8 +15,8 @@ namespace DorvoTor.RhinoX.Extensions
             int sourceWidth = imgToResize.Width;
             int sourceHeight = imgToResize.Height;
 
-            float nPercentW = ((float)size.Width / (float)sourceWidth);
-            float nPercentH = ((float)size.Height / (float)sourceHeight);
+            float nPercentW = ((float)size.Width / sourceWidth);
+            float nPercentH = ((float)size.Height / sourceHeight);
 
             float nPercent;
 
